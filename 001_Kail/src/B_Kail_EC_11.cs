@@ -1,0 +1,31 @@
+using System;
+using GameDataEditor;
+using UnityEngine;
+
+namespace Kail
+{
+    class B_Kail_EC_11: Buff
+    {
+        public override void Init()
+        {
+            base.Init();
+            PlusStat.dod = -20.0f;
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() != null) 
+            { 
+                // Subscribes to every counter dice use. No unsubscribe appears in this class.
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += CounterEffectPLus; 
+            }
+        }
+        public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)
+        {
+            int dice;
+            System.Random drandom = new System.Random();
+            // Next(0, 3) yields 0, 1 or 2, so each counter adds up to two B_Kail_R11 stacks.
+            dice = drandom.Next(0, 3);
+            for (var i = 0; i < dice; i++) 
+            {
+                target.BuffAdd("B_Kail_R11", BChar);
+            }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using GameDataEditor;
+using UnityEngine;
+
+namespace Kail
+{
+    class B_Kail_EC_2:Buff
+    {
+        public override void Init()
+        {
+            base.Init();
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
+            {
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += CounterEffectPLus;
+            }
+        }
+        public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)
+        {
+            float Heal;
+            System.Random heal_random = new System.Random();
+            // Next(2, 7) heals the user for 2 to 6 HP on each counter dice use.
+            Heal = heal_random.Next(2, 7);
+            User.Heal(User, Heal);
+            
+        }
+    }
+}

@@ -1,0 +1,173 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Kail
+{
+	/// <summary>
+	/// Base class for this character's skills: it holds the skill's counter dice, lists them in the
+	/// description, and adds them to the shared pool on use.
+	/// </summary>
+	public class S_Kail_Extended : Skill_Extended
+	{
+		/// <summary>
+		/// One shared generator, so instances created in quick succession do not repeat the same
+		/// sequence.
+		/// </summary>
+		private static readonly System.Random rnd = new System.Random();
+
+	    /// <summary>
+	    /// Returns a value in [a, b), with b exclusive.
+	    /// </summary>
+	    internal int random(int a, int b)
+		{
+			int number = rnd.Next(a, b);
+
+			return number;
+		}
+
+		public override void Init()
+		{
+			base.Init();
+			// Clears any leftover dice so that subclasses add theirs fresh each time Init runs.
+			this.dices.Clear();
+		}
+
+		public override string DescExtended(string desc)
+		{
+			return base.DescExtended(desc) + this.Diceshow();
+		}
+
+		public virtual string Diceshow()
+		{
+			string text = "";
+			foreach (S_Kail_Extended.Dice dice in this.dices)
+			{
+				string text2 = text;
+				string text3 = "\n";
+				string text4 = I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_Dice_S", true, 0, true, false, null, null);
+				string text5 = "";
+				int num = dice.min;
+				string text6 = text5 + num.ToString();
+				string text7 = "~";
+				string text8 = "";
+				num = dice.max;
+				string text9 = text8 + num.ToString();
+				string text10 = "(+";
+				// Bonus equals floor(stacks/3)+level−3; for example, 7 stacks at level 4 gives +3.
+				int num2 = (this.P_B - this.P_B % 3) / 3 + this.BChar.Info.LV - 3;
+				text = text2 + text3 + text4 + text6 + text7 + text9 + text10 + num2.ToString() + ")";
+			}
+			return text;
+		}
+
+		internal int P_B
+		{
+			get
+			{
+				bool flag = this.BChar.BuffReturn("B_Kail_P", false) == null;
+				int result;
+				if (flag)
+				{
+					result = 0;
+				}
+				else
+				{
+					result = this.BChar.BuffReturn("B_Kail_P", false).StackNum;
+				}
+				return result;
+			}
+		}
+
+		public override void SkillUseSingle(Skill SkillD, List<BattleChar> Targets)
+		{
+			base.SkillUseSingle(SkillD, Targets);
+			foreach (S_Kail_Extended.Dice dice in this.dices)
+			{
+				// Only dice of kind CounterDice go to the shared pool.
+				bool flag = dice.kind == "CounterDice";
+				if (flag)
+				{
+					this.CounterDiceAdd(dice);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Rolls from the shared pool against bc, doing nothing when no pool exists.
+		/// </summary>
+		public void CounterDice(BattleChar bc, bool Top)
+		{
+			bool flag = BattleSystem.instance.GetBattleValue<CounterDices>() != null;
+			if (flag)
+			{
+				BattleSystem.instance.GetBattleValue<CounterDices>().CounterDice(this.BChar, bc, Top);
+			}
+		}
+
+		public IEnumerator PlusHit(Skill AttackSkill)
+		{
+			yield return new WaitForSeconds(0.2f);
+			yield return BattleSystem.instance.ForceAction(AttackSkill, GameDataEditor.ListExtensions.Random<BattleEnemy>(BattleSystem.instance.EnemyList), false, false, true, null);
+			yield break;
+		}
+
+		public IEnumerator PlusHit_T(Skill AttackSkill, List<BattleChar> Targets)
+		{
+			yield return new WaitForSeconds(0.2f);
+			bool flag = !Targets[0].IsDead && Targets[0].MyTeam == BattleSystem.instance.EnemyTeam;
+			if (flag)
+			{
+				yield return BattleSystem.instance.ForceAction(AttackSkill, Targets[0], false, false, true, null);
+			}
+			else
+			{
+				yield return BattleSystem.instance.ForceAction(AttackSkill, GameDataEditor.ListExtensions.Random<BattleEnemy>(BattleSystem.instance.EnemyList), false, false, true, null);
+			}
+			yield break;
+		}
+
+		public void CounterDiceAdd(S_Kail_Extended.Dice dice)
+		{
+			bool flag = BattleSystem.instance.GetBattleValue<CounterDices>() != null;
+			if (flag)
+			{
+				// The Dice struct is copied into the pool, so later edits to this skill's list do
+				// not touch it.
+				this.GetBattleValue<CounterDices>().dices.Add(dice);
+			}
+		}
+
+		public void CounterDiceShow()
+		{
+			BattleSystem.instance.GetBattleValue<CounterDices>().CounterDiceShow();
+		}
+
+		public T GetBattleValue<T>() where T : class
+		{
+			T result = default(T);
+			foreach (object obj in BattleSystem.instance.BattleValues)
+			{
+				bool flag = obj is T;
+				if (flag)
+				{
+					result = (obj as T);
+				}
+			}
+			return result;
+		}
+
+		public List<S_Kail_Extended.Dice> dices = new List<S_Kail_Extended.Dice>();
+
+		public struct Dice
+		{
+			public int min;
+
+			public int max;
+
+			public string kind;
+        }
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Kail
+{
+	/// <summary>
+	/// Tier 3 choice, which can also add special picks from tier 4, each adding one more offered
+	/// choice.
+	/// </summary>
+	internal class S_Kail_P3 : S_Kail_P
+	{
+		public override void SkillUseAfter(Skill skillD)
+		{
+			// This aliases ECTier3 itself, so the Add calls below grow that list for every later
+			// use of this object.
+			this.list = this.ECTier3;
+			bool flag = false;
+			foreach (ItemBase itemBase in this.BChar.Info.Equip)
+			{
+				bool flag2 = itemBase != null;
+				if (flag2)
+				{
+					bool flag3 = itemBase.itemkey == "Equip_Kail_3";
+					if (flag3)
+					{
+						flag = true;
+					}
+				}
+			}
+			bool flag4 = false;
+			foreach (BattleChar battleChar in BattleSystem.instance.AllyTeam.AliveChars)
+			{
+				bool flag5 = battleChar.BuffFind("B_Kail_EC_18", false);
+				if (flag5)
+				{
+					flag4 = true;
+				}
+			}
+			// Roughly 34% chance; guaranteed with Equip_Kail_3, and another 78% try if any ally
+			// has B_Kail_EC_18.
+			bool flag6 = (this.random(0, 100) <= 33 | flag) || (flag4 && this.random(0, 100) <= 77);
+			if (flag6)
+			{
+				this.list.Add(this.ECTier4[this.random(0, this.ECTier4.Count)]);
+				this.num++;
+			}
+			// Roughly 23% chance, with the same overrides as the first roll.
+			bool flag7 = (this.random(0, 100) <= 22 | flag) || (flag4 && this.random(0, 100) <= 77);
+			if (flag7)
+			{
+				string ECTier4 = this.ECTier4[this.random(0, this.ECTier4.Count)];
+				// Re-rolls until it finds a special not already in the list.
+				while (list.Contains(ECTier4))
+				{
+					ECTier4 = this.ECTier4[this.random(0, this.ECTier4.Count)];
+				}
+				this.list.Add(ECTier4);
+				this.num++;
+			}
+			base.SkillUseAfter(skillD);
+		}
+	}
+}
