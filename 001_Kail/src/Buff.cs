@@ -252,7 +252,7 @@ namespace Kail
         }
 
     }
-    partial class B_Kail_EC_15 : Buff, IP_SkillUse_User, IP_HPChange
+    partial class B_Kail_EC_15 : Buff, IP_HPChange
     {
         int heal;
         int hpBefore;

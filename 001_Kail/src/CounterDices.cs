@@ -79,9 +79,6 @@ namespace Kail
                         break;
 
                 }
-                Skill_Extended extend = new Skill_Extended();
-                extend.SkillBasePlus.Target_BaseDMG = Dice2;
-
 // With B_Kail_7_S and more than one living enemy, Dice2 is scaled to 65%.
 if (User.BuffFind("B_Kail_7_S"))
 {
@@ -90,6 +87,9 @@ if (User.BuffFind("B_Kail_7_S"))
         Dice2 = Convert.ToInt32(Dice2 * 0.65);
     }
 }
+                Skill_Extended extend = new Skill_Extended();
+                extend.SkillBasePlus.Target_BaseDMG = Dice2;
+
                 // Marks the skill as excepted, free and an extra hit, so it costs nothing.
                 skill.isExcept = true;
                 skill.FreeUse = true;

@@ -6,7 +6,7 @@ namespace Kail
 	/// <summary>
 	/// Enhancement that puts two 5~7 counter dice into the pool when the skill is used.
 	/// </summary>
-	internal class SkillEn_Kail_1 : S_Kail_Extended
+	internal class SkillEn_Kail_1 : S_Kail_Extended, IP_SkillUse_User_After
 	{
 		public override bool CanSkillEnforce(Skill MainSkill)
 		{
