@@ -685,7 +685,7 @@ public class BattleSystem : MonoBehaviour
     }
 
     /// <summary>After an action: coroutines run, the battle may end, then every FixedUpdate.</summary>
-    internal void Settle()
+    public void Settle()
     {
         if (settling) return;
         settling = true;

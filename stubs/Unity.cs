@@ -89,7 +89,8 @@ namespace UnityEngine
     /// <summary>
     /// Runs queued coroutines after the current action: the DelayInput queue first, then the
     /// DelayInputAfter queue. A yielded IEnumerator runs nested; any other yield just goes on.
-    /// A yield of an unanswered IWaitForPlayer pauses everything until Run is called again.
+    /// A yield of an unanswered IWaitForPlayer pauses everything until Run is called again; an
+    /// exception is logged and stops its coroutine.
     /// </summary>
     public static class Coroutines
     {
@@ -121,12 +122,20 @@ namespace UnityEngine
                     running.Push(list[0]);
                     list.RemoveAt(0);
                 }
-                while (running.Count > 0)
+                try
                 {
-                    var top = running.Peek();
-                    if (!top.MoveNext()) running.Pop();
-                    else if (top.Current is IEnumerator inner) running.Push(inner);
-                    else if (top.Current is IWaitForPlayer w && !w.Done) return;
+                    while (running.Count > 0)
+                    {
+                        var top = running.Peek();
+                        if (!top.MoveNext()) running.Pop();
+                        else if (top.Current is IEnumerator inner) running.Push(inner);
+                        else if (top.Current is IWaitForPlayer w && !w.Done) return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // As in the engine: the exception is logged and that coroutine stops.
+                    Debug.Log(ex);
                 }
                 running = null;
             }

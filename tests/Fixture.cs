@@ -38,7 +38,7 @@ static class Run
 
     public static BattleSystem B => BattleSystem.instance;
 
-    public static BattleChar Kail => B.AllyTeam.Chars[0];
+    public static BattleChar Hero => B.AllyTeam.Chars[0];
 
     public static BattleChar Foe => B.EnemyTeam.Chars[0];
 
@@ -47,8 +47,9 @@ static class Run
     /// <summary>A card of Kail's put into the hand.</summary>
     public static Skill Hand(string key, BattleChar master = null)
     {
-        var s = Skill.TempSkill(key, master ?? Kail, B.AllyTeam);
+        var s = Skill.TempSkill(key, master ?? Hero, B.AllyTeam);
         B.AllyTeam.Add(s, true);
+        B.Settle();
         return s;
     }
 
