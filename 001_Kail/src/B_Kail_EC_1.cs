@@ -33,9 +33,8 @@ namespace Kail
         }
         public void HPChange(BattleChar bc, bool Healed)
         {
-            // In this handler the 50 tier requires HP ≤ 0, while Init uses 10%. The tiers are read
-            // from BChar, not from bc.
-            if (BChar.HP <= BChar.GetStat.maxhp * 0.0)
+            // The same tiers as Init, read from BChar, not from bc.
+            if (BChar.HP <= BChar.GetStat.maxhp * 0.10)
             {
                 if (PlusPerStat.Damage != 50) PlusPerStat.Damage = 50;
             }

@@ -194,9 +194,8 @@ namespace Kail
                 OutPutSkill.MySkill.Effect_Target.CRI = OutPutSkill.MySkill.Effect_Target.CRI /2;
                 OutPutSkill.MySkill.Effect_Target.HIT = Convert.ToInt32(OutPutSkill.MySkill.Effect_Target.HIT * 0.5) + 20;
 
-                // Uses the first remaining ally-owned skill's particle, so this throws if that
-                // list is empty.
-                OutPutSkill.MySkill.Particle_Path = allyskill[0].MySkill.Particle_Path;
+                // Uses the first pick's particle, as B_Kail_R12 does.
+                OutPutSkill.MySkill.Particle_Path = AllySkill[0].MySkill.Particle_Path;
                 OutPutSkill.AP -= 1;
                 OutPutSkill.MySkill.Description +=
                     LocalizationManager.GetTranslation("System/StatDesc/S_Kail_R12");
