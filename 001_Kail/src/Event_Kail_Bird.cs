@@ -74,8 +74,7 @@ namespace Kail
             {
                 if (test())
                 {
-                    // The third option offers a choice of three random equipment items. It does
-                    // not clear the slots.
+                    // The third option offers a choice of three random equipment items.
                     UIManager.InstantiateActive(UIManager.inst.SelectItemUI).GetComponent<SelectItemUI>().Init(
                             new List<ItemBase>
                             {
@@ -83,6 +82,9 @@ namespace Kail
                             ItemBase.GetItem(PlayData.GetEquipRandom(3)),
                             ItemBase.GetItem(PlayData.GetEquipRandom(3))
                             }, null);
+                    MyInven.InventoryItems[0] = null;
+                    MyInven.InventoryItems[1] = null;
+                    MyInven.InventoryItems[2] = null;
                     EventDisable(I2.Loc.LocalizationManager.GetTranslation("System/RandomEvent/Event_Kail_Bird_OrderStrings_2", true, 0, true, false));
 
                 }
