@@ -244,7 +244,7 @@ public class Skill
 
     public Skill() { }
 
-    public int AP { get => Math.Max(0, ap + AllExtendeds.Sum(e => e.APChange)); set => ap = value; }
+    public int AP { get => ap + AllExtendeds.Sum(e => e.APChange); set => ap = value; }
 
     public int Counting { get => counting + AllExtendeds.Where(e => e.CountingExtedned).Sum(e => e.Counting); set => counting = value; }
 
@@ -727,7 +727,7 @@ public class BattleSystem : MonoBehaviour
     public bool UseSkill(Skill s, BattleChar target)
     {
         if (Ended || !AllyTeam.Skills.Contains(s) || (!s.FreeUse && AllyTeam.AP < s.AP)) return false;
-        s.UsedApNum = s.FreeUse ? 0 : s.AP;
+        s.UsedApNum = s.FreeUse ? 0 : Math.Max(0, s.AP);
         AllyTeam.AP -= s.UsedApNum;
         s.Master.Overload++;
         Fire(s, target, true);

@@ -59,7 +59,7 @@ public class EnhanceTests
         Assert.Equal("S_Kail_R12_Final", card.MySkill.KeyID);
         Assert.Equal(Convert.ToInt32((a.MySkill.Effect_Target.DMG_Per + b.MySkill.Effect_Target.DMG_Per) * 0.5) + 10, et.DMG_Per);
         Assert.Equal(Convert.ToInt32((a.MySkill.Effect_Target.HIT + b.MySkill.Effect_Target.HIT) * 0.5) + 20, et.HIT);
-        Assert.Equal(Math.Max(0, a.AP + b.AP - 2 * Hero.Overload - 1), card.AP);
+        Assert.Equal(a.AP + b.AP - 2 * Hero.Overload - 1, card.AP);
         Assert.Equal(a.MySkill.Particle_Path, card.MySkill.Particle_Path);
         Assert.Equal(2, MasterAudio.Played.Count(p => p.EndsWith(":Dice")));
         Assert.Contains(MasterAudio.Played, p => p.Contains("Grbura ("));
