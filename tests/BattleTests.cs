@@ -81,6 +81,20 @@ public class BattleTests
     }
 
     [Fact]
+    public void K4_CounterTargets()
+    {
+        Battle(1);
+        Dice();
+        Pool.CounterDice(Hero, Foe, true);
+        B.Settle();
+        Assert.Equal(60, Foe.HP);
+        Dice(6, 6);
+        Pool.CounterDice(Hero, Hero, false);
+        B.Settle();
+        Assert.Equal((50, 60 - 7), (Hero.HP, Foe.HP));
+    }
+
+    [Fact]
     public void K5_DiceText()
     {
         Battle();
