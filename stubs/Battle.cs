@@ -332,9 +332,9 @@ public class BattleChar
     {
         foreach (var b in Buffs) yield return (b.PlusStat, b.PlusPerStat);
         foreach (var e in Equips) yield return (e.PlusStat, e.PlusPerStat);
-        if (Ally && PlayData.TSavedata != null)
+        if (Ally)
         {
-            foreach (var r in PlayData.TSavedata.Passive_Itembase.OfType<Item_Passive>()) yield return (r.ItemScript.PlusStat, r.ItemScript.PlusPerStat);
+            foreach (var r in PlayData.Relics()) yield return (r.PlusStat, r.PlusPerStat);
         }
     }
 
