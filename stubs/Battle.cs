@@ -412,8 +412,8 @@ public class BattleChar
         => TakeDamage(User, Dmg, Cri, Pain, NODEF, null);
 
     /// <summary>
-    /// The target's changes, defence unless NODEF, damage taken, barriers, then HP; IP_Hit (for a
-    /// card's hit) and IP_DamageTake on the target, IP_DealDamage on the dealer.
+    /// The target's changes, defence unless NODEF, damage taken, barriers, IP_DamageTake on the
+    /// target, then HP; IP_Hit (for a card's hit) on the target, IP_DealDamage on the dealer.
     /// </summary>
     internal int TakeDamage(BattleChar User, int dmg, bool cri, bool dot, bool nodef, SkillParticle sp)
     {
@@ -429,10 +429,10 @@ public class BattleChar
             dmg -= absorbed;
         }
         bool nearDeath = BuffFind(GDEItemKeys.Buff_B_Neardeath);
-        HP -= dmg;
-        if (sp != null) BattleSystem.Call<IP_Hit>(Objects(), o => o.Hit(sp, dmg, cri));
         bool resist = false;
         BattleSystem.Call<IP_DamageTake>(Objects(), o => o.DamageTake(User, dmg, cri, ref resist, nodef, false, this));
+        HP -= dmg;
+        if (sp != null) BattleSystem.Call<IP_Hit>(Objects(), o => o.Hit(sp, dmg, cri));
         if (dmg > 0 && User != null) BattleSystem.Call<IP_DealDamage>(User.Objects(), o => o.DealDamage(this, dmg, cri, dot));
         HPChanged(false);
         if (HP > 0) BuffRemove(GDEItemKeys.Buff_B_Neardeath);
@@ -578,7 +578,7 @@ public class BattleSystem : MonoBehaviour
     {
         Coroutines.Clear();
         var bs = instance = new BattleSystem();
-        bs.DummyChar = new BattleChar { Info = new Character { KeyData = "" }, MyTeam = bs.AllyTeam };
+        bs.DummyChar = new BattleChar { Info = new Character { KeyData = "DummyChar" }, MyTeam = bs.AllyTeam, BaseStat = Stat.From(GDEStore.Get("DummyChar")["Stat"]?.AsObject()) };
         foreach (var c in PlayData.TSavedata.Party) bs.AddAlly(c);
         foreach (var key in enemies) bs.AddEnemy(key);
         foreach (var ally in bs.AllyTeam.Chars)
@@ -754,12 +754,21 @@ public class BattleSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// IP_TurnEnd, lifetimes count down and DOTs tick, each living enemy attacks (a taunt's user
-    /// first), then the next player turn.
+    /// IP_TurnEnd, each living enemy without a stun attacks (a taunt's user first), lifetimes count
+    /// down and DOTs tick, then the next player turn.
     /// </summary>
     public void EndTurn()
     {
         Call<IP_TurnEnd>(All(), o => o.TurnEnd());
+        Settle();
+        foreach (var e in EnemyTeam.AliveChars)
+        {
+            if (Ended || e.IsDead || e.AttackSkill == null || e.GetBuffs(BattleChar.GETBUFFTYPE.CC, false, false).Count > 0) continue;
+            var taunt = e.Buffs.OfType<B_Taunt>().FirstOrDefault(b => !b.Usestate_L.IsDead);
+            Fire(Skill.TempSkill(e.AttackSkill, e, EnemyTeam), taunt?.Usestate_L ?? AllyTeam.AliveChars.Random(), false);
+            Settle();
+        }
+        if (Ended) return;
         foreach (var c in AllyTeam.AliveChars.Concat(EnemyTeam.AliveChars))
         {
             foreach (var b in c.Buffs.ToList())
@@ -770,13 +779,6 @@ public class BattleSystem : MonoBehaviour
             }
         }
         Settle();
-        foreach (var e in EnemyTeam.AliveChars)
-        {
-            if (Ended || e.IsDead || e.AttackSkill == null) continue;
-            var taunt = e.Buffs.OfType<B_Taunt>().FirstOrDefault(b => !b.Usestate_L.IsDead);
-            Fire(Skill.TempSkill(e.AttackSkill, e, EnemyTeam), taunt?.Usestate_L ?? AllyTeam.AliveChars.Random(), false);
-            Settle();
-        }
         if (!Ended) PlayerTurn();
     }
 

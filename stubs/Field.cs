@@ -38,6 +38,13 @@ public class ItemBase
                 return new ItemBase { itemkey = key };
         }
     }
+
+    /// <summary>The text shown for the item: its description through its script, as a card's.</summary>
+    public string ShowDescription()
+    {
+        var desc = (string)GDEStore.Get(itemkey)["Description"] ?? "";
+        return this is Item_Equip e ? e.ItemScript.DescExtended(desc) : this is Item_Passive p ? p.ItemScript.DescExtended(desc) : desc;
+    }
 }
 
 public class Item_Equip : ItemBase

@@ -191,10 +191,9 @@ public class BattleTests
         Assert.DoesNotContain(last, B.AllyTeam.Skills);
         Assert.DoesNotContain(last, B.AllyTeam.Skills_UsedDeck);
         Assert.Equal((4, 8), (Pool.dices.Last().min, Pool.dices.Last().max));
-        Assert.Equal(20, Hero.GetStat.def);
         Dice(10, 10);
-        Pool.CounterDice(Hero, Foe, true);
-        B.Settle();
+        B.EndTurn();
+        Assert.Equal(50 - 4 - 4, Hero.HP);
         Assert.Equal(new[] { 60 - 7, 60 - 7 }, B.EnemyTeam.Chars.Select(e => e.HP));
     }
 
@@ -242,14 +241,19 @@ public class BattleTests
     [Fact]
     public void SL_LucyDraw()
     {
-        Battle(2, true);
+        New(true).LucySkills.Add("S_Kail_LucyD");
+        Fight(1);
         var ally = B.AllyTeam.Chars[1];
-        B.AllyTeam.Skills_Deck.Insert(0, Skill.TempSkill("S_Ally_1", ally, B.AllyTeam));
+        var lucy = B.AllyTeam.Skills_Deck.Concat(B.AllyTeam.Skills).Single(s => s.Master == B.DummyChar);
+        if (B.AllyTeam.Skills_Deck.Remove(lucy)) B.AllyTeam.Add(lucy, true);
+        B.Settle();
         int dice = Pool.dices.Count;
-        Use("S_Kail_LucyD", ally);
-        Assert.Equal("S_Ally_1", B.AllyTeam.Skills.Last().MySkill.KeyID);
+        Foe.BuffAdd("B_Taunt", ally);
+        Assert.True(B.UseSkill(lucy, ally));
+        Assert.Same(ally, B.AllyTeam.Skills.Last().Master);
         Assert.Equal(dice + 2, Pool.dices.Count);
-        Assert.Equal(3, ally.BuffReturn("B_Kail_dice_Def").BarrierHP);
+        B.EndTurn();
+        Assert.Equal(40 - 5 + 4, ally.HP);
     }
 
     [Fact]
@@ -262,11 +266,12 @@ public class BattleTests
         Assert.True(Foe.BuffFind("B_Kail_R10_T"));
         Hero.BuffAdd("B_Kail_R10_T", Hero);
         B.EndTurn();
+        Assert.Equal(50, Hero.HP);
         Assert.False(Foe.BuffFind("B_Kail_R10_T"));
         Assert.True(Foe.BuffFind("B_RemoveStun"));
-        Assert.False(Hero.BuffFind("B_Kail_R10_S"));
         Assert.True(Hero.BuffFind("B_Kail_R10_T"));
         B.EndTurn();
+        Assert.False(Hero.BuffFind("B_Kail_R10_S"));
         Assert.False(Hero.BuffFind("B_Kail_R10_T"));
     }
 

@@ -166,17 +166,18 @@ public class EnhanceTests
     [Fact]
     public void EC8_NearDeathSave()
     {
-        Battle();
+        Battle(1);
         Give("B_Kail_EC_8");
-        Hero.HP = 3;
-        Hero.Damage(Foe, 10);
+        Hero.HP = 10;
+        Foe.BaseStat.atk = 14;
+        B.EndTurn();
         Assert.True(Hero.BuffFind("B_Neardeath"));
-        Hero.Damage(Foe, 4);
-        Assert.Equal(9, Hero.HP);
+        Foe.BaseStat.atk = 10;
+        B.EndTurn();
+        Assert.Equal(5, Hero.HP);
         Assert.False(Hero.BuffFind("B_Kail_EC_8"));
-        Hero.Damage(Foe, 10);
-        Hero.Damage(Foe, 10);
-        Assert.True(Hero.IsDead);
+        B.EndTurn();
+        Assert.True(Hero.BuffFind("B_Neardeath"));
     }
 
     [Fact]
@@ -195,11 +196,12 @@ public class EnhanceTests
     [Fact]
     public void EC10_Taunt()
     {
-        Battle(1);
+        Battle(1, true);
         Give("B_Kail_EC_10");
         Assert.True(Foe.BuffFind("B_Kail_7_T"));
         Assert.Equal((-10f, true), (Foe.GetStat.dod, Foe.GetStat.Weak));
         B.EndTurn();
+        Assert.Equal(40, B.AllyTeam.Chars[1].HP);
         Assert.True(Foe.BuffFind("B_Kail_7_T"));
     }
 
@@ -367,11 +369,11 @@ public class EnhanceTests
     public void SP4_NoDefence()
     {
         Battle();
-        Calm();
         Give("B_Kail_EC_SP4");
         var late = B.AddEnemy("Enemy");
-        B.EndTurn();
-        Assert.All(B.AllyTeam.Chars.Concat(B.EnemyTeam.Chars), c => Assert.Equal(-75, c.GetStat.def));
         Assert.True(late.BuffFind("B_Kail_EC_SP4_Ex"));
+        B.EndTurn();
+        Assert.Equal(50 - 3 * 8, Hero.HP);
+        Assert.All(B.AllyTeam.Chars.Concat(B.EnemyTeam.Chars), c => Assert.Equal(-75, c.GetStat.def));
     }
 }

@@ -43,9 +43,10 @@ public class ItemTests
         B.EndTurn();
         Assert.Empty(Pool.dices);
         Assert.InRange(Foe.HP, 60 - 6, 60 - 2);
-        Assert.Equal("x", item.ItemScript.DescExtended("x&a"));
-        item.ItemScript.MyChar = new Character { KeyData = "Kail" };
-        Assert.Equal("xKail: counter dice for the wearer.", item.ItemScript.DescExtended("x&a"));
+        Assert.Equal("+15 def, +20 CC hit, +15 hit.", item.ShowDescription());
+        New(false, 4, "Equip_Kail_3");
+        Fight(1);
+        Assert.Equal("+15 def, +20 CC hit, +15 hit.\nKail: counter dice for the wearer.", Hero.Info.Equip[0].ShowDescription());
     }
 
     [Fact]
@@ -112,13 +113,13 @@ public class ItemTests
         Assert.Equal(15, Hero.Per.Damage);
         Hero.BuffAdd("B_ProgramMaster_LucyMain", Hero);
         Assert.False(Hero.BuffFind("B_ProgramMaster_LucyMain"));
-        var relic = ((Item_Passive)run.Passive_Itembase[0]).ItemScript;
-        Assert.Equal(5, relic.DescExtended("&a").Split('\n').Length - 1);
+        var text = run.Passive_Itembase[0].ShowDescription();
+        Assert.Equal(5, text.Split('\n').Length - 1);
+        Assert.EndsWith("\nMist 4: enemies +50% max HP.\nThe mist thickens.", text);
         run = New();
         run.bMist = new Mist();
         InventoryManager.Reward(ItemBase.GetItem("Relic_Kail_1"));
-        relic = ((Item_Passive)run.Passive_Itembase[0]).ItemScript;
-        Assert.Equal("A die\nNo mist: no change.", relic.DescExtended("A die&a"));
+        Assert.Equal("A die on a string.\nNo mist: no change.", run.Passive_Itembase[0].ShowDescription());
         run.bMist.Level = 2;
         PlayData.StageStart(1);
         Assert.Equal("SkillBookCharacter", PartyInventory.InvenM.InventoryItems.Single().itemkey);
