@@ -97,12 +97,14 @@ public class BattleTests
     [Fact]
     public void K5_DiceText()
     {
-        Battle();
+        New(false, 5);
+        Fight();
+        Assert.Equal("Counter dice:\nDie 4~8(+2)", Hero.BuffReturn("B_Kail_CounterDices").DescExtended());
         var lucy = Hand("S_Kail_LucyD");
         Use("S_Kail_1");
         var text = Hero.BuffReturn("B_Kail_CounterDices").DescExtended();
-        Assert.Equal("Counter dice:\nDie 4~8(+1)\nDie 2~6(+1)", text);
-        Assert.EndsWith("\nAdds die 3~8(+1)\nAdds die 3~7(+1)\nAdds die 3~7(+1)", Hand("S_Kail_2").ShowDescription());
+        Assert.Equal("Counter dice:\nDie 4~8(+2)\nDie 2~6(+2)", text);
+        Assert.EndsWith("\nAdds die 3~8(+2)\nAdds die 3~7(+2)\nAdds die 3~7(+2)", Hand("S_Kail_2").ShowDescription());
         Assert.Equal("\nDie 4~8", lucy.ShowDescription());
     }
 

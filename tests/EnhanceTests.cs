@@ -79,6 +79,17 @@ public class EnhanceTests
         B.AllyTeam.Draw();
         B.Settle();
         Assert.Contains(en, rebuilt.AllExtendeds);
+        B.UseSkill(rebuilt, Foe);
+        Use("S_Kail_R12", Hero);
+        var c = B.Choice.Skills[3];
+        B.Choice.Pick(3);
+        var d = B.Choice.Skills[3];
+        B.Choice.Pick(3);
+        var second = B.AllyTeam.Skills.Last();
+        Assert.Equal(c.MySkill.Particle_Path, second.MySkill.Particle_Path);
+        Use("S_Kail_1");
+        Assert.Equal(new[] { c, d }, buff.AllySkill);
+        Assert.Equal(second.MySkill.Effect_Target.DMG_Per, B.AllyTeam.Skills_UsedDeck.Single(s => s.MySkill.KeyID == "S_Kail_R12_Final").MySkill.Effect_Target.DMG_Per);
     }
 
     [Fact]
@@ -159,8 +170,9 @@ public class EnhanceTests
         Assert.Equal("Cards used: 13", buff.DescExtended());
         Assert.Equal(14, B.AllyTeam.WaitCount);
         Assert.True(Hero.BuffFind("B_Kail_EC_7_Ex"));
+        Hero.BaseStat.atk = 40;
         Use("S_Kail_3");
-        Assert.Equal(60 - 9 - 1 - 1, Foe.HP);
+        Assert.Equal(60 - 45 - 6 - 6, Foe.HP);
     }
 
     [Fact]

@@ -27,8 +27,9 @@ namespace Kail
         {
             if(usedCard == 13 && !dot)
             {
-                // For example, a 40 damage hit adds Convert.ToInt32(5.2) = 5.
-                battleChar.Damage(BChar, Convert.ToInt32(dmg * 0.13));
+                // For example, a 40 damage hit adds Convert.ToInt32(5.2) = 5. The extra is dealt as
+                // a DOT-flagged hit, so it cannot trigger itself again.
+                battleChar.Damage(BChar, Convert.ToInt32(dmg * 0.13), cri, true, false, 0, false, false, false);
             }
         }
         public void SkillUseAfter(Skill skill)

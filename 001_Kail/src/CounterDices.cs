@@ -140,6 +140,8 @@ if (User.BuffFind("B_Kail_7_S"))
                     bool bool_B = enchar.BuffFind("B_Kail_CounterDices", false);
                     if (bool_B)
                     {
+                        // No B_Kail_P yet (turn 1, or a wearer of Equip_Kail_3) counts as 0 stacks.
+                        int stacks = enchar.BuffReturn("B_Kail_P")?.StackNum ?? 0;
 
                         foreach (S_Kail_Extended.Dice dice in dices)
                         {
@@ -152,7 +154,7 @@ if (User.BuffFind("B_Kail_7_S"))
                                      "~",
                                      dice.max,
                                      "(+",
-                                     ((enchar.BuffReturn("B_Kail_P").StackNum - enchar.BuffReturn("B_Kail_P").StackNum % 3)/3 +enchar.Info.LV-3).ToString(),
+                                     ((stacks - stacks % 3)/3 +enchar.Info.LV-3).ToString(),
                                      ")"
                                 });
                         }

@@ -28,10 +28,11 @@ namespace Kail
         {
             List<Skill> allskill = new List<Skill>();
 
-            // A fresh output card is built on every use; stats from both picks accumulate onto it
-            // in Del.
+            // A fresh output card and pick list are built on every use; stats from both picks
+            // accumulate onto them in Del.
             OutPutSkill = Skill.TempSkill("S_Kail_R12_Final", BChar, BChar.MyTeam);
             OutPutSkill.MySkill.Description = "";
+            AllySkill = new List<Skill>();
 
             foreach (var item in PlayData.ALLSKILLLIST)
             {
@@ -200,6 +201,12 @@ namespace Kail
                 OutPutSkill.MySkill.Description +=
                     LocalizationManager.GetTranslation("System/StatDesc/S_Kail_R12");
                 BattleSystem.instance.AllyTeam.Add(OutPutSkill,true);
+                // The caster's buff takes this use's picks only once both are in.
+                if (BChar.BuffFind("B_Kail_R12") == true)
+                {
+                    (BChar.BuffReturn("B_Kail_R12") as B_Kail_R12).skillNo = OutPutSkill;
+                    (BChar.BuffReturn("B_Kail_R12") as B_Kail_R12).AllySkill = AllySkill;
+                }
                 // Reset lets a later use of this skill collect two new picks.
                 Num = 0;
                 return;
@@ -210,16 +217,10 @@ namespace Kail
         {
             base.SkillUseSingleAfter(SkillD, Targets);
 
-            // Checks the caster but adds the buff to the first target, so the second branch only
-            // runs when the caster already carries the buff.
+            // Checks the caster but adds the buff to the first target.
             if (BChar.BuffFind("B_Kail_R12") == false)
             {
                 Targets[0].BuffAdd("B_Kail_R12", BChar);
-            }
-            if (BChar.BuffFind("B_Kail_R12") == true)
-            {
-                (BChar.BuffReturn("B_Kail_R12") as B_Kail_R12).skillNo = OutPutSkill;
-                (BChar.BuffReturn("B_Kail_R12") as B_Kail_R12).AllySkill = AllySkill;
             }
 
             BattleSystem.DelayInput(Whisles());
