@@ -98,6 +98,9 @@ public class ItemTests
         Assert.Equal((3, 3), (B.AllyTeam.WaitCount, B.AllyTeam.DiscardCount));
         Assert.Equal(0, B.AllyTeam.Skills[0].Counting);
         Assert.All(B.AllyTeam.Skills.Skip(1), s => Assert.Equal(1, s.Counting));
+        UnityEngine.Debug.Logs.Clear();
+        foreach (var s in B.AllyTeam.Skills.ToList()) B.Discard(s);
+        Assert.Empty(UnityEngine.Debug.Logs);
     }
 
     [Fact]

@@ -39,7 +39,7 @@ namespace Kail
                         s.ExtendedAdd(Skill_Extended.DataToExtended("Relic_Kail_1_Ex"));
                     }
                 }
-                if(BattleSystem.instance.AllyTeam.Skills[0].ExtendedFind_DataName("Relic_Kail_1_Ex") != null)
+                if(BattleSystem.instance.AllyTeam.Skills.Count != 0 && BattleSystem.instance.AllyTeam.Skills[0].ExtendedFind_DataName("Relic_Kail_1_Ex") != null)
                 {
                     BattleSystem.instance.AllyTeam.Skills[0].ExtendedDelete_Dataname("Relic_Kail_1_Ex");
                 }
