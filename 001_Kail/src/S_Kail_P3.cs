@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,9 +13,8 @@ namespace Kail
 	{
 		public override void SkillUseAfter(Skill skillD)
 		{
-			// This aliases ECTier3 itself, so the Add calls below grow that list for every later
-			// use of this object.
-			this.list = this.ECTier3;
+			// A copy of ECTier3, so the Add calls below never grow the tier list itself.
+			this.list = new List<string>(this.ECTier3);
 			bool flag = false;
 			foreach (ItemBase itemBase in this.BChar.Info.Equip)
 			{
