@@ -50,10 +50,10 @@ namespace Kail
 
 		public IEnumerator Damage(BattleChar Target)
 		{
+			yield return new WaitForSecondsRealtime(0.2f);
 			bool flag = this.BChar.BattleInfo.EnemyList.Count != 0;
 			if (flag)
 			{
-				yield return new WaitForSecondsRealtime(0.2f);
 				Skill skill = Skill.TempSkill("S_Kail_5_Plus", this.BChar, this.BChar.MyTeam);
 				Skill_Extended skill_Extended = new Skill_Extended();
 				// Each later hit scales further: the first uses a factor of 10, the second 20, and
