@@ -12,8 +12,18 @@ namespace Kail
             PlusStat.dod = -20.0f;
             if (BattleSystem.instance.GetBattleValue<CounterDices>() != null) 
             { 
-                // Subscribes to every counter dice use. No unsubscribe appears in this class.
+                // Subscribes to every counter dice use, once even when Init runs again;
+                // SelfdestroyPlus unsubscribes.
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPLus;
                 BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += CounterEffectPLus; 
+            }
+        }
+        public override void SelfdestroyPlus()
+        {
+            base.SelfdestroyPlus();
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
+            {
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPLus;
             }
         }
         public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)

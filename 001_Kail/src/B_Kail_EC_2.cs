@@ -11,7 +11,17 @@ namespace Kail
             base.Init();
             if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
             {
+                // Removing first keeps one subscription when Init runs again.
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPLus;
                 BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += CounterEffectPLus;
+            }
+        }
+        public override void SelfdestroyPlus()
+        {
+            base.SelfdestroyPlus();
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
+            {
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPLus;
             }
         }
         public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)

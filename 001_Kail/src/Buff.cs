@@ -351,16 +351,25 @@ namespace Kail
         {
             base.Init();
             PlusStat.HIT_DOT = 20f;
-            // Subscribes only if the dice battle value already exists when this buff starts. There
-            // is no matching unsubscribe.
+            // Subscribes only if the dice battle value already exists when this buff starts;
+            // removing first keeps one subscription when Init runs again.
             if(BattleSystem.instance.GetBattleValue<CounterDices>() != null)
             {
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= new CounterDices.CounterEffect(CounterEffectPLus);
                 BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += new CounterDices.CounterEffect(CounterEffectPLus);
             }
         }
         public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)
         {
             target.BuffAdd("B_Kail_R11", BChar, false, 0, false, -1, false);
+        }
+        public override void SelfdestroyPlus()
+        {
+            base.SelfdestroyPlus();
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
+            {
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= new CounterDices.CounterEffect(CounterEffectPLus);
+            }
         }
 
         /// <summary>
