@@ -800,7 +800,7 @@ namespace Kail
 
             if (skillAdd.AP != 0)
             {
-                OutPutSkill.AP += skillAdd.MySkill.UseAp;
+                OutPutSkill.AP += skillAdd.AP;
             }
             if (skillAdd.AllExtendeds.Count != 0)
             {
