@@ -19,6 +19,11 @@ namespace Kail
         public bool EC2 = false;
         public bool EC3 = false;
         public bool test = false;
+        /// <summary>
+        /// One shared generator, so counters rolled in quick succession do not repeat the same
+        /// values.
+        /// </summary>
+        internal static readonly System.Random rnd = new System.Random();
         public void CounterDice(BattleChar User , BattleChar target, bool Top)
         {
             // Nothing happens when the pool is empty or no enemy is alive.
@@ -51,7 +56,7 @@ namespace Kail
                 else
                     stackcount = 0;
                 var dicest = dices[num];
-                System.Random Dice = new System.Random();
+                System.Random Dice = rnd;
                 // Damage = roll from min to max inclusive + floor(stacks / 3) + LV - 3. For
                 // example, a 2–6 die rolling 4 with 7 stacks at level 5 gives 4 + 2 + 2 = 8.
                 var Dice2 = Dice.Next(dicest.min, dicest.max+1) + (stackcount - stackcount%3)/3 + User.Info.LV-3;
@@ -134,12 +139,13 @@ if (User.BuffFind("B_Kail_7_S"))
             {
             GDEBuffData gdebuffData = new GDEBuffData("B_Kail_CounterDices");
                 string text = "";
-                text = I2.Loc.LocalizationManager.GetTranslation("Buff/B_Kail_CounterDices_Description", true, 0, true, false, null, null);
                 foreach (BattleChar enchar in BattleSystem.instance.AllyTeam.AliveChars)
                 {
                     bool bool_B = enchar.BuffFind("B_Kail_CounterDices", false);
                     if (bool_B)
                     {
+                        // Each holder's text starts afresh, with that holder's bonus.
+                        text = I2.Loc.LocalizationManager.GetTranslation("Buff/B_Kail_CounterDices_Description", true, 0, true, false, null, null);
                         // No B_Kail_P yet (turn 1, or a wearer of Equip_Kail_3) counts as 0 stacks.
                         int stacks = enchar.BuffReturn("B_Kail_P")?.StackNum ?? 0;
 
