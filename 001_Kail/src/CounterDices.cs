@@ -19,11 +19,6 @@ namespace Kail
         public bool EC2 = false;
         public bool EC3 = false;
         public bool test = false;
-        /// <summary>
-        /// One shared generator, so counters rolled in quick succession do not repeat the same
-        /// values.
-        /// </summary>
-        internal static readonly System.Random rnd = new System.Random();
         public void CounterDice(BattleChar User , BattleChar target, bool Top)
         {
             // Nothing happens when the pool is empty or no enemy is alive.
@@ -56,7 +51,7 @@ namespace Kail
                 else
                     stackcount = 0;
                 var dicest = dices[num];
-                System.Random Dice = rnd;
+                System.Random Dice = S_Kail_Extended.rnd;
                 // Damage = roll from min to max inclusive + floor(stacks / 3) + LV - 3. For
                 // example, a 2–6 die rolling 4 with 7 stacks at level 5 gives 4 + 2 + 2 = 8.
                 var Dice2 = Dice.Next(dicest.min, dicest.max+1) + (stackcount - stackcount%3)/3 + User.Info.LV-3;

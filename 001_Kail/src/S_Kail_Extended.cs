@@ -16,7 +16,7 @@ namespace Kail
 		/// One shared generator, so instances created in quick succession do not repeat the same
 		/// sequence.
 		/// </summary>
-		private static readonly System.Random rnd = new System.Random();
+		internal static readonly System.Random rnd = new System.Random();
 
 	    /// <summary>
 	    /// Returns a value in [a, b), with b exclusive.
