@@ -54,7 +54,7 @@ namespace Kail_Patch
             private static void IsFemale_Postfix(ref bool __result, string Key)
             {
                 // Only the exact key "Kail" is forced female; other keys keep the game's result.
-                if (Key == "Kail")
+                if (Key == KailKey)
                 {
                     __result = true;
                 }
@@ -69,18 +69,18 @@ namespace Kail_Patch
 
             public static void Postfix(ref List<string> __result)
             {
-                List<string> ___Skill_Kail = new List<string>();
+                List<string> heldKeys = new List<string>();
                 // A failure while reading the party is logged and skipped, so the check still runs
                 // on whatever keys were gathered.
                 try
                 {
                     foreach (Character chara in PlayData.TSavedata.Party)
                     {
-                        foreach (ItemBase item_2 in chara.Equip)
+                        foreach (ItemBase item in chara.Equip)
                         {
-                            if(item_2!=null)
+                            if(item!=null)
                             {
-                                ___Skill_Kail.Add(item_2.itemkey);
+                                heldKeys.Add(item.itemkey);
                             }
                             
                         }
@@ -95,11 +95,11 @@ namespace Kail_Patch
                 // equipped keys.
                 try
                 {
-                    foreach (ItemBase item_22 in PartyInventory.InvenM.InventoryItems)
+                    foreach (ItemBase item in PartyInventory.InvenM.InventoryItems)
                     {
-                        if(item_22!=null)
+                        if(item!=null)
                         {
-                            ___Skill_Kail.Add(item_22.itemkey);
+                            heldKeys.Add(item.itemkey);
                         }
                     }
                 }
@@ -110,7 +110,7 @@ namespace Kail_Patch
 
                 // The event is added only when all three egg keys appear among equipped and
                 // carried items; duplicates of one egg do not count toward the set.
-                if (___Skill_Kail.Contains("Equip_Kail_B1") && ___Skill_Kail.Contains("Equip_Kail_B2") && ___Skill_Kail.Contains("Equip_Kail_B3"))
+                if (heldKeys.Contains("Equip_Kail_B1") && heldKeys.Contains("Equip_Kail_B2") && heldKeys.Contains("Equip_Kail_B3"))
                 {
                     Debug.Log("集齐了三颗蛋");
                     Debug.Log(Kail_bird);
