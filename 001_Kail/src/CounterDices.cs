@@ -136,8 +136,7 @@ if (User.BuffFind("B_Kail_7_S"))
                 string text = "";
                 foreach (BattleChar enchar in BattleSystem.instance.AllyTeam.AliveChars)
                 {
-                    bool bool_B = enchar.BuffFind("B_Kail_CounterDices", false);
-                    if (bool_B)
+                    if (enchar.BuffFind("B_Kail_CounterDices", false))
                     {
                         // Each holder's text starts afresh, with that holder's bonus.
                         text = I2.Loc.LocalizationManager.GetTranslation("Buff/B_Kail_CounterDices_Description", true, 0, true, false, null, null);

@@ -20,8 +20,7 @@ namespace Kail
         public void SkillUse(Skill SkillD,List<BattleChar> Targets)
         {
             // Cards that used 4 or more AP refund 2 AP to the team.
-            bool SKL = SkillD.UsedApNum >= 4;
-            if (SKL)
+            if (SkillD.UsedApNum >= 4)
             {
                 BattleSystem.instance.AllyTeam.AP += 2;
             }

@@ -20,15 +20,13 @@ namespace Kail
         public void SkillUseAfter(Skill SkillD)
         {
             // Extra hits never add a stack, and no stack is added once the count is exactly 13.
-            bool flag = !SkillD.PlusHit && this.P_B != 13;
-            if (flag)
+            if (!SkillD.PlusHit && this.P_B != 13)
             {
                 this.BChar.BuffAdd("B_Kail_P", this.BChar, false, 0, false, -1, false);
             }
             // The null check runs on BattleSystem's lookup while the count reads this class's own
             // lookup; both scan the same BattleValues list.
-            bool flag2 = BattleSystem.instance.GetBattleValue<CounterDices>() != null && this.GetBattleValue<CounterDices>().dices.Count > 0;
-            if (flag2)
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() != null && this.GetBattleValue<CounterDices>().dices.Count > 0)
             {
                 this.CounterDiceShow();
             }
@@ -41,9 +39,8 @@ namespace Kail
         {
             get
             {
-                bool flag = this.BChar.BuffReturn("B_Kail_P", false) == null;
                 int result;
-                if (flag)
+                if (this.BChar.BuffReturn("B_Kail_P", false) == null)
                 {
                     result = 0;
                 }
@@ -62,8 +59,7 @@ namespace Kail
         /// </summary>
         public void Turn()
         {
-            bool flag = BattleSystem.instance.GetBattleValue<CounterDices>() == null;
-            if (flag)
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() == null)
             {
                 // The pool may not exist yet if this runs before BattleStart, so it is created on
                 // demand.
@@ -87,8 +83,7 @@ namespace Kail
             else
             {
                 // Tier 3 also requires level 4 or higher.
-                bool flag2 = !this.GetBattleValue<CounterDices>().EC3 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 13) && (this.GetBattleValue<CounterDices>().test || this.BChar.Info.LV >= 4);
-                if (flag2)
+                if (!this.GetBattleValue<CounterDices>().EC3 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 13) && (this.GetBattleValue<CounterDices>().test || this.BChar.Info.LV >= 4))
                 {
                     Skill skill3 = Skill.TempSkill("S_Kail_P3", this.BChar, this.BChar.MyTeam);
                     skill3.PlusHit = true;
@@ -96,12 +91,10 @@ namespace Kail
                     this.GetBattleValue<CounterDices>().EC3 = true;
                 }
             }
-            bool flag3 = BattleSystem.instance.GetBattleValue<CounterDices>() != null;
-            if (flag3)
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
             {
                 // A 4~8 counter die is added on odd turns only, so turns 1, 3, 5 each add one.
-                bool flag4 = BattleSystem.instance.TurnNum % 2 != 0;
-                if (flag4)
+                if (BattleSystem.instance.TurnNum % 2 != 0)
 				{ 
                     this.GetBattleValue<CounterDices>().dices.Add(new S_Kail_Extended.Dice
                     {
@@ -119,8 +112,7 @@ namespace Kail
         /// </summary>
         public void BattleStart(BattleSystem Ins)
         {
-            bool flag = BattleSystem.instance.GetBattleValue<CounterDices>() == null;
-            if (flag)
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() == null)
             {
                 BattleSystem.instance.BattleValues.Add(new CounterDices());
             }
@@ -133,19 +125,16 @@ namespace Kail
         /// </summary>
         public void Hit(SkillParticle sp, int i, bool b)
         {
-            bool flag = BattleSystem.instance.GetBattleValue<CounterDices>() != null && sp.SkillData.IsDamage;
-            if (flag)
+            if (BattleSystem.instance.GetBattleValue<CounterDices>() != null && sp.SkillData.IsDamage)
             {
                 BattleSystem.instance.GetBattleValue<CounterDices>().CounterDice(this.BChar, sp.UseStatus, true);
                 // The count is read after the first roll, so with two dice before the hit the
                 // second roll happens only if the first roll left two or more in the pool.
-                bool flag2 = this.GetBattleValue<CounterDices>().dices.Count >= 2;
-                if (flag2)
+                if (this.GetBattleValue<CounterDices>().dices.Count >= 2)
                 {
                     BattleSystem.instance.GetBattleValue<CounterDices>().CounterDice(this.BChar, sp.UseStatus, true);
                 }
-                bool flag3 = this.BChar.BuffFind("B_Kail_EC_23", false);
-                if (flag3)
+                if (this.BChar.BuffFind("B_Kail_EC_23", false))
                 {
                     BattleSystem.instance.GetBattleValue<CounterDices>().CounterDice(this.BChar, sp.UseStatus, true);
                 }
@@ -168,8 +157,7 @@ namespace Kail
         public IEnumerator PlusHit_T(Skill AttackSkill, List<BattleChar> Targets)
         {
             yield return new WaitForSeconds(0.2f);
-            bool flag = !Targets[0].IsDead && Targets[0].MyTeam == BattleSystem.instance.EnemyTeam;
-            if (flag)
+            if (!Targets[0].IsDead && Targets[0].MyTeam == BattleSystem.instance.EnemyTeam)
             {
                 yield return BattleSystem.instance.ForceAction(AttackSkill, Targets[0], false, false, true, null);
             }
@@ -188,8 +176,7 @@ namespace Kail
             T result = default(T);
             foreach (object obj in BattleSystem.instance.BattleValues)
             {
-                bool flag = obj is T;
-                if (flag)
+                if (obj is T)
                 {
                     result = (obj as T);
                 }

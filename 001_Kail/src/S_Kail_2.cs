@@ -13,8 +13,7 @@ namespace Kail
 	{
 		public override void SkillUseSingle(Skill SkillD, List<BattleChar> Targets)
 		{
-			bool flag = Targets[0].GetBuffs(BattleChar.GETBUFFTYPE.DEBUFF, false, false).Count != 0;
-			if (flag)
+			if (Targets[0].GetBuffs(BattleChar.GETBUFFTYPE.DEBUFF, false, false).Count != 0)
 			{
 				BattleSystem.instance.AllyTeam.Draw();
 			}
@@ -27,11 +26,9 @@ namespace Kail
 		public IEnumerator PlusAttack(List<BattleChar> Targets)
 		{
 			yield return new WaitForSeconds(0.1f);
-			bool flag = BattleSystem.instance.GetBattleValue<CounterDices>() != null;
-			if (flag)
+			if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
 			{
-				bool flag2 = BattleSystem.instance.GetBattleValue<CounterDices>().dices.Count != 0;
-				if (flag2)
+				if (BattleSystem.instance.GetBattleValue<CounterDices>().dices.Count != 0)
 				{
 					// Only the first target is struck back, and it is struck even if it died in
 					// the meantime.

@@ -11,8 +11,7 @@ namespace Kail
 			base.SkillUseSingle(SkillD, Targets);
 			// Damage is +20 against crowd-controlled targets and is reset to 0 otherwise, so an
 			// earlier bonus never carries over.
-			bool flag = Targets[0].GetBuffs(BattleChar.GETBUFFTYPE.CC, false, false).Count != 0;
-			if (flag)
+			if (Targets[0].GetBuffs(BattleChar.GETBUFFTYPE.CC, false, false).Count != 0)
 			{
 				this.PlusPerStat.Damage = 20;
 			}
@@ -25,8 +24,7 @@ namespace Kail
 		public override void AttackEffectSingle(BattleChar hit, SkillParticle SP, int DMG, int Heal)
 		{
 			base.AttackEffectSingle(hit, SP, DMG, Heal);
-			bool flag = hit.GetBuffs(BattleChar.GETBUFFTYPE.DEBUFF, false, false).Count != 0;
-			if (flag)
+			if (hit.GetBuffs(BattleChar.GETBUFFTYPE.DEBUFF, false, false).Count != 0)
 			{
 				// Heals the user for 10% of the damage dealt to debuffed targets; for example, 45
 				// damage heals 4.5.

@@ -19,8 +19,7 @@ namespace Kail
 		/// </summary>
 		public override void FixedUpdate()
 		{
-			bool flag = this.MySkill.Counting == 0;
-			if (flag)
+			if (this.MySkill.Counting == 0)
 			{
 				this.MySkill.AP = BattleSystem.instance.AllyTeam.AP;
 				foreach (Skill_Extended skill_Extended in this.MySkill.AllExtendeds)
@@ -51,8 +50,7 @@ namespace Kail
 		public IEnumerator Damage(BattleChar Target)
 		{
 			yield return new WaitForSecondsRealtime(0.2f);
-			bool flag = this.BChar.BattleInfo.EnemyList.Count != 0;
-			if (flag)
+			if (this.BChar.BattleInfo.EnemyList.Count != 0)
 			{
 				Skill skill = Skill.TempSkill("S_Kail_5_Plus", this.BChar, this.BChar.MyTeam);
 				Skill_Extended skill_Extended = new Skill_Extended();
@@ -62,9 +60,8 @@ namespace Kail
 				skill.FreeUse = true;
 				skill.PlusHit = true;
 				skill.ExtendedAdd(skill_Extended);
-				bool isDead = Target.IsDead;
 				// If the original target is dead, the hit goes to a random enemy.
-				if (isDead)
+				if (Target.IsDead)
 				{
 					this.BChar.ParticleOut(this.MySkill, skill, GameDataEditor.ListExtensions.Random<BattleEnemy>(this.BChar.BattleInfo.EnemyList));
 				}

@@ -36,8 +36,7 @@ namespace Kail
 
 		public override string DescExtended(string desc)
 		{
-			bool flag = this.dices.Count > 0;
-			if (flag)
+			if (this.dices.Count > 0)
 			{
 				// Also refreshed when the description is shown so the displayed range stays
 				// current; the count guard avoids indexing an empty list.

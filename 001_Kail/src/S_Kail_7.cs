@@ -29,15 +29,13 @@ namespace Kail
 			// Only this skill itself is removed from the copy, so it is never the one deleted.
 			for (int i = 0; i < list.Count; i++)
 			{
-				bool flag = list[i] == this.MySkill;
-				if (flag)
+				if (list[i] == this.MySkill)
 				{
 					list.RemoveAt(i);
 					break;
 				}
 			}
-			bool flag2 = list.Count >= 1;
-			if (flag2)
+			if (list.Count >= 1)
 			{
 				BattleSystem.DelayInput(this.Waste(list[list.Count - 1]));
 			}

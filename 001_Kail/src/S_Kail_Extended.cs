@@ -67,9 +67,8 @@ namespace Kail
 		{
 			get
 			{
-				bool flag = this.BChar.BuffReturn("B_Kail_P", false) == null;
 				int result;
-				if (flag)
+				if (this.BChar.BuffReturn("B_Kail_P", false) == null)
 				{
 					result = 0;
 				}
@@ -87,8 +86,7 @@ namespace Kail
 			foreach (S_Kail_Extended.Dice dice in this.dices)
 			{
 				// Only dice of kind CounterDice go to the shared pool.
-				bool flag = dice.kind == "CounterDice";
-				if (flag)
+				if (dice.kind == "CounterDice")
 				{
 					this.CounterDiceAdd(dice);
 				}
@@ -100,8 +98,7 @@ namespace Kail
 		/// </summary>
 		public void CounterDice(BattleChar bc, bool Top)
 		{
-			bool flag = BattleSystem.instance.GetBattleValue<CounterDices>() != null;
-			if (flag)
+			if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
 			{
 				BattleSystem.instance.GetBattleValue<CounterDices>().CounterDice(this.BChar, bc, Top);
 			}
@@ -117,8 +114,7 @@ namespace Kail
 		public IEnumerator PlusHit_T(Skill AttackSkill, List<BattleChar> Targets)
 		{
 			yield return new WaitForSeconds(0.2f);
-			bool flag = !Targets[0].IsDead && Targets[0].MyTeam == BattleSystem.instance.EnemyTeam;
-			if (flag)
+			if (!Targets[0].IsDead && Targets[0].MyTeam == BattleSystem.instance.EnemyTeam)
 			{
 				yield return BattleSystem.instance.ForceAction(AttackSkill, Targets[0], false, false, true, null);
 			}
@@ -131,8 +127,7 @@ namespace Kail
 
 		public void CounterDiceAdd(S_Kail_Extended.Dice dice)
 		{
-			bool flag = BattleSystem.instance.GetBattleValue<CounterDices>() != null;
-			if (flag)
+			if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
 			{
 				// The Dice struct is copied into the pool, so later edits to this skill's list do
 				// not touch it.
@@ -150,8 +145,7 @@ namespace Kail
 			T result = default(T);
 			foreach (object obj in BattleSystem.instance.BattleValues)
 			{
-				bool flag = obj is T;
-				if (flag)
+				if (obj is T)
 				{
 					result = (obj as T);
 				}

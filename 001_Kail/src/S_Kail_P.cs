@@ -14,17 +14,15 @@ namespace Kail
 	{
 		public virtual void SkillUseAfter(Skill skillD)
 		{
-			bool flag = false;
+			bool allyHasEC19 = false;
 			foreach (BattleChar battleChar in BattleSystem.instance.AllyTeam.AliveChars)
 			{
-				bool flag2 = battleChar.BuffFind("B_Kail_EC_19", false);
-				if (flag2)
+				if (battleChar.BuffFind("B_Kail_EC_19", false))
 				{
-					flag = true;
+					allyHasEC19 = true;
 				}
 			}
-			bool flag3 = flag;
-			if (flag3)
+			if (allyHasEC19)
 			{
 				// If any living ally has B_Kail_EC_19, the whole list is offered.
 				this.num = 999;
@@ -32,8 +30,7 @@ namespace Kail
 			List<string> list = new List<string>();
 			// Capped at the list size so the draw never asks for more than exist; this also lowers
 			// num for later uses of this object.
-			bool flag4 = this.num > this.list.Count;
-			if (flag4)
+			if (this.num > this.list.Count)
 			{
 				this.num = this.list.Count;
 			}
@@ -52,8 +49,7 @@ namespace Kail
 
 		public IEnumerator ContinueFind(BattleChar Target)
 		{
-			bool flag = !this.GetBattleValue<CounterDices>().EC1 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 4);
-			if (flag)
+			if (!this.GetBattleValue<CounterDices>().EC1 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 4))
 			{
 				Skill skill = Skill.TempSkill("S_Kail_P1", this.BChar, this.BChar.MyTeam);
 				skill.PlusHit = true;
@@ -62,8 +58,7 @@ namespace Kail
 			}
 			else
 			{
-				bool flag2 = !this.GetBattleValue<CounterDices>().EC2 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 8);
-				if (flag2)
+				if (!this.GetBattleValue<CounterDices>().EC2 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 8))
 				{
 					Skill skill2 = Skill.TempSkill("S_Kail_P2", this.BChar, this.BChar.MyTeam);
 					skill2.PlusHit = true;
@@ -72,8 +67,7 @@ namespace Kail
 				}
 				else
 				{
-					bool flag3 = !this.GetBattleValue<CounterDices>().EC3 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 13) && (this.GetBattleValue<CounterDices>().test || this.BChar.Info.LV >= 4);
-					if (flag3)
+					if (!this.GetBattleValue<CounterDices>().EC3 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 13) && (this.GetBattleValue<CounterDices>().test || this.BChar.Info.LV >= 4))
 					{
 						Skill skill3 = Skill.TempSkill("S_Kail_P3", this.BChar, this.BChar.MyTeam);
 						skill3.PlusHit = true;
@@ -89,8 +83,7 @@ namespace Kail
 		{
 			// Enhancements in ECToAlly open a second picker to choose which living ally receives
 			// the buff; the rest go directly to the skill owner.
-			bool flag = this.ECToAlly.Contains(mybutton.Myskill.MySkill.KeyID);
-			if (flag)
+			if (this.ECToAlly.Contains(mybutton.Myskill.MySkill.KeyID))
 			{
 				List<Skill> list = new List<Skill>();
 				foreach (BattleChar battleChar in BattleSystem.instance.AllyTeam.AliveChars)

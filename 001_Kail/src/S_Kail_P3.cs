@@ -15,39 +15,34 @@ namespace Kail
 		{
 			// A copy of ECTier3, so the Add calls below never grow the tier list itself.
 			this.list = new List<string>(this.ECTier3);
-			bool flag = false;
+			bool hasEquip3 = false;
 			foreach (ItemBase itemBase in this.BChar.Info.Equip)
 			{
-				bool flag2 = itemBase != null;
-				if (flag2)
+				if (itemBase != null)
 				{
-					bool flag3 = itemBase.itemkey == "Equip_Kail_3";
-					if (flag3)
+					if (itemBase.itemkey == "Equip_Kail_3")
 					{
-						flag = true;
+						hasEquip3 = true;
 					}
 				}
 			}
-			bool flag4 = false;
+			bool allyHasEC18 = false;
 			foreach (BattleChar battleChar in BattleSystem.instance.AllyTeam.AliveChars)
 			{
-				bool flag5 = battleChar.BuffFind("B_Kail_EC_18", false);
-				if (flag5)
+				if (battleChar.BuffFind("B_Kail_EC_18", false))
 				{
-					flag4 = true;
+					allyHasEC18 = true;
 				}
 			}
 			// Roughly 34% chance; guaranteed with Equip_Kail_3, and another 78% try if any ally
 			// has B_Kail_EC_18.
-			bool flag6 = (this.random(0, 100) <= 33 | flag) || (flag4 && this.random(0, 100) <= 77);
-			if (flag6)
+			if ((this.random(0, 100) <= 33 | hasEquip3) || (allyHasEC18 && this.random(0, 100) <= 77))
 			{
 				this.list.Add(this.ECTier4[this.random(0, this.ECTier4.Count)]);
 				this.num++;
 			}
 			// Roughly 23% chance, with the same overrides as the first roll.
-			bool flag7 = (this.random(0, 100) <= 22 | flag) || (flag4 && this.random(0, 100) <= 77);
-			if (flag7)
+			if ((this.random(0, 100) <= 22 | hasEquip3) || (allyHasEC18 && this.random(0, 100) <= 77))
 			{
 				string ECTier4 = this.ECTier4[this.random(0, this.ECTier4.Count)];
 				// Re-rolls until it finds a special not already in the list.

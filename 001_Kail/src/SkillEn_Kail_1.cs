@@ -17,13 +17,11 @@ namespace Kail
 		public void SkillUseAfter(Skill SkillD)
 		{
 			// Extra hits add no stack here either, but unlike the passive there is no cap at 13.
-			bool flag = !SkillD.PlusHit;
-			if (flag)
+			if (!SkillD.PlusHit)
 			{
 				this.BChar.BuffAdd("B_Kail_P", this.BChar, false, 0, false, -1, false);
 			}
-			bool flag2 = BattleSystem.instance.GetBattleValue<CounterDices>() != null;
-			if (flag2)
+			if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
 			{
 				this.CounterDiceShow();
 			}
