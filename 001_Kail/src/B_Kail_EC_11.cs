@@ -28,10 +28,8 @@ namespace Kail
         }
         public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)
         {
-            int dice;
-            System.Random drandom = S_Kail_Extended.rnd;
             // Next(0, 3) yields 0, 1 or 2, so each counter adds up to two B_Kail_R11 stacks.
-            dice = drandom.Next(0, 3);
+            int dice = S_Kail_Extended.rnd.Next(0, 3);
             for (var i = 0; i < dice; i++) 
             {
                 target.BuffAdd("B_Kail_R11", BChar);

@@ -26,11 +26,8 @@ namespace Kail
         }
         public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)
         {
-            float Heal;
-            System.Random heal_random = S_Kail_Extended.rnd;
             // Next(2, 7) heals the user for 2 to 6 HP on each counter dice use.
-            Heal = heal_random.Next(2, 7);
-            User.Heal(User, Heal);
+            User.Heal(User, S_Kail_Extended.rnd.Next(2, 7));
             
         }
     }

@@ -32,16 +32,16 @@ namespace Kail
                 {
                     target = BattleSystem.instance.EnemyTeam.AliveChars.Random();
                 }
-                int num;
+                int index;
                 // Top uses the first die and otherwise the last; that die is removed after the hit
                 // is scheduled.
                 if (Top)
                 {
-                    num = 0;
+                    index = 0;
                 }
                 else
                 {
-                    num = dices.Count - 1;
+                    index = dices.Count - 1;
                 }
                 int stackcount;
                 if (User.BuffReturn("B_Kail_P") != null)
@@ -50,11 +50,10 @@ namespace Kail
                 }
                 else
                     stackcount = 0;
-                var dicest = dices[num];
-                System.Random Dice = S_Kail_Extended.rnd;
+                var die = dices[index];
                 // Damage = roll from min to max inclusive + floor(stacks / 3) + LV - 3. For
                 // example, a 2–6 die rolling 4 with 7 stacks at level 5 gives 4 + 2 + 2 = 8.
-                var Dice2 = Dice.Next(dicest.min, dicest.max+1) + (stackcount - stackcount%3)/3 + User.Info.LV-3;
+                var damage = S_Kail_Extended.rnd.Next(die.min, die.max+1) + (stackcount - stackcount%3)/3 + User.Info.LV-3;
                 Skill skill = Skill.TempSkill("S_Kail_dice_Sin", User, User.MyTeam);
                 // With B_Kail_7_S the area version of the dice skill is used.
                 if (User.BuffFind("B_Kail_7_S"))
@@ -63,7 +62,7 @@ namespace Kail
                 }
                 // Picks one of four borrowed particle paths at random; this changes only the
                 // visuals.
-                switch (Dice.Next(0, 4))
+                switch (S_Kail_Extended.rnd.Next(0, 4))
                 {
                     case 0:
                         skill.MySkill.Particle_Path = Skill.TempSkill(GDEItemKeys.Skill_S_S4_King_P2_1).MySkill.Particle_Path;
@@ -79,16 +78,16 @@ namespace Kail
                         break;
 
                 }
-// With B_Kail_7_S and more than one living enemy, Dice2 is scaled to 65%.
-if (User.BuffFind("B_Kail_7_S"))
-{
-    if (BattleSystem.instance.EnemyTeam.AliveChars.Count != 1)
-    {
-        Dice2 = Convert.ToInt32(Dice2 * 0.65);
-    }
-}
+                // With B_Kail_7_S and more than one living enemy, damage is scaled to 65%.
+                if (User.BuffFind("B_Kail_7_S"))
+                {
+                    if (BattleSystem.instance.EnemyTeam.AliveChars.Count != 1)
+                    {
+                        damage = Convert.ToInt32(damage * 0.65);
+                    }
+                }
                 Skill_Extended extend = new Skill_Extended();
-                extend.SkillBasePlus.Target_BaseDMG = Dice2;
+                extend.SkillBasePlus.Target_BaseDMG = damage;
 
                 // Marks the skill as excepted, free and an extra hit, so it costs nothing.
                 skill.isExcept = true;
@@ -106,7 +105,7 @@ if (User.BuffFind("B_Kail_7_S"))
                 list.Add(target);
                 // The hit is deferred; PlusHit_T checks the target again before firing.
                 BattleSystem.DelayInput(this.PlusHit_T(skill, list));
-                dices.RemoveAt(num);
+                dices.RemoveAt(index);
 
                 try
                 {
@@ -119,7 +118,7 @@ if (User.BuffFind("B_Kail_7_S"))
                 }
                 catch
                 {
-                    MonoBehaviour.print("反击骰子使用事件"); ;
+                    MonoBehaviour.print("反击骰子使用事件");
                 }
             }
 
@@ -134,40 +133,30 @@ if (User.BuffFind("B_Kail_7_S"))
             {
             GDEBuffData gdebuffData = new GDEBuffData("B_Kail_CounterDices");
                 string text = "";
-                foreach (BattleChar enchar in BattleSystem.instance.AllyTeam.AliveChars)
+                foreach (BattleChar ally in BattleSystem.instance.AllyTeam.AliveChars)
                 {
-                    if (enchar.BuffFind("B_Kail_CounterDices", false))
+                    if (ally.BuffFind("B_Kail_CounterDices", false))
                     {
                         // Each holder's text starts afresh, with that holder's bonus.
                         text = I2.Loc.LocalizationManager.GetTranslation("Buff/B_Kail_CounterDices_Description", true, 0, true, false, null, null);
                         // No B_Kail_P yet (turn 1, or a wearer of Equip_Kail_3) counts as 0 stacks.
-                        int stacks = enchar.BuffReturn("B_Kail_P")?.StackNum ?? 0;
+                        int stacks = ally.BuffReturn("B_Kail_P")?.StackNum ?? 0;
 
                         foreach (S_Kail_Extended.Dice dice in dices)
                         {
-                            text = string.Concat(new object[]
-                                {
-                                     text,
-                                     "\n",
-                                     I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_Dice", true, 0, true, false, null, null),
-                                     dice.min,
-                                     "~",
-                                     dice.max,
-                                     "(+",
-                                     ((stacks - stacks % 3)/3 +enchar.Info.LV-3).ToString(),
-                                     ")"
-                                });
+                            text = text + "\n" + I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_Dice", true, 0, true, false, null, null)
+                                + dice.min + "~" + dice.max + "(+" + ((stacks - stacks % 3)/3 +ally.Info.LV-3).ToString() + ")";
                         }
                         if (text != gdebuffData.Description)
                         {
                             gdebuffData.Description = text;
                             // Removes every copy so that exactly one B_Kail_CounterDices remains
                             // after the add.
-                            while (enchar.BuffFind("B_Kail_CounterDices"))
+                            while (ally.BuffFind("B_Kail_CounterDices"))
                             {
-                                enchar.BuffRemove("B_Kail_CounterDices", true);
+                                ally.BuffRemove("B_Kail_CounterDices", true);
                             }
-                            enchar.BuffAdd("B_Kail_CounterDices", enchar, false, 0, false, -1, false);
+                            ally.BuffAdd("B_Kail_CounterDices", ally, false, 0, false, -1, false);
                         }
                     }
 

@@ -23,9 +23,7 @@ namespace Kail
 	    /// </summary>
 	    internal int random(int a, int b)
 		{
-			int number = rnd.Next(a, b);
-
-			return number;
+			return rnd.Next(a, b);
 		}
 
 		public override void Init()
@@ -45,20 +43,9 @@ namespace Kail
 			string text = "";
 			foreach (S_Kail_Extended.Dice dice in this.dices)
 			{
-				string text2 = text;
-				string text3 = "\n";
-				string text4 = I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_Dice_S", true, 0, true, false, null, null);
-				string text5 = "";
-				int num = dice.min;
-				string text6 = text5 + num.ToString();
-				string text7 = "~";
-				string text8 = "";
-				num = dice.max;
-				string text9 = text8 + num.ToString();
-				string text10 = "(+";
 				// Bonus equals floor(stacks/3)+level−3; for example, 7 stacks at level 4 gives +3.
-				int num2 = (this.P_B - this.P_B % 3) / 3 + this.BChar.Info.LV - 3;
-				text = text2 + text3 + text4 + text6 + text7 + text9 + text10 + num2.ToString() + ")";
+				int bonus = (this.P_B - this.P_B % 3) / 3 + this.BChar.Info.LV - 3;
+				text = text + "\n" + I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_Dice_S", true, 0, true, false, null, null) + dice.min + "~" + dice.max + "(+" + bonus + ")";
 			}
 			return text;
 		}

@@ -41,16 +41,7 @@ namespace Kail
 			string text = "";
 			foreach (S_Kail_Extended.Dice dice in this.dices)
 			{
-				string text2 = text;
-				string text3 = "\n";
-				string text4 = I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_Dice", true, 0, true, false, null, null);
-				string text5 = "";
-				int num = dice.min;
-				string text6 = text5 + num.ToString();
-				string text7 = "~";
-				string text8 = "";
-				num = dice.max;
-				text = text2 + text3 + text4 + text6 + text7 + text8 + num.ToString();
+				text = text + "\n" + I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_Dice", true, 0, true, false, null, null) + dice.min + "~" + dice.max;
 			}
 			return text;
 		}

@@ -17,12 +17,9 @@ namespace Kail
 		public override void SkillUseSingle(Skill SkillD, List<BattleChar> Targets)
 		{
 			base.SkillUseSingle(SkillD, Targets);
-			int num = 0;
-			// The upper bound of Random.Next is exclusive, so 50 is never rolled.
-			num = this.random(0, 50);
-
-			// This adds to the existing value, so it grows again on each use.
-			PlusPerStat.Damage += num;
+			// The upper bound of Random.Next is exclusive, so 50 is never rolled. This adds to the
+			// existing value, so it grows again on each use.
+			PlusPerStat.Damage += this.random(0, 50);
         }
     }
 }
