@@ -246,13 +246,13 @@ namespace Kail
         public override void Init()
         {
             // Barrier equals 100% of the user's regen stat, truncated to an int.
-            BarrierHP += (int)Misc.PerToNum(Usestate_L.GetStat.reg*1, 100f);
+            BarrierHP += (int)Misc.PerToNum(Usestate_L.GetStat.reg, 100f);
             
             base.Init();
         }
 
     }
-    partial class B_Kail_EC_15 : Buff, IP_HPChange
+    class B_Kail_EC_15 : Buff, IP_HPChange
     {
         int heal;
         int hpBefore;
@@ -660,7 +660,6 @@ namespace Kail
         {
             get
             {
-                OutPutSkill = new Skill();
                 OutPutSkill = Skill.TempSkill("S_Kail_R12_Final", BChar, BChar.MyTeam);
                 OutPutSkill.MySkill.Description = "";
                 OutPutSkill.AP = 0;

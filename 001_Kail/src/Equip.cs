@@ -65,7 +65,7 @@ namespace Kail
             {
                 if(MyChar.KeyData == "Kail")
                 {
-                    return base.DescExtended(desc).Replace("&a", I2.Loc.LocalizationManager.GetTranslation("System/Item/Equip_Kail_3", true, 0, true, false)).ToString();
+                    return base.DescExtended(desc).Replace("&a", I2.Loc.LocalizationManager.GetTranslation("System/Item/Equip_Kail_3", true, 0, true, false));
                 }
             }
             return base.DescExtended(desc).Replace("&a", "");

@@ -28,7 +28,7 @@ namespace Kail
 			{
 				// Heals the user for 10% of the damage dealt to debuffed targets; for example, 45
 				// damage heals 4.5.
-				this.BChar.Heal(this.BChar, (float)DMG * 0.1f, false, false, null);
+				this.BChar.Heal(this.BChar, DMG * 0.1f, false, false, null);
 			}
 		}
 

@@ -56,7 +56,7 @@ namespace Kail
 				Skill_Extended skill_Extended = new Skill_Extended();
 				// Each later hit scales further: the first uses a factor of 10, the second 20, and
 				// so on.
-				skill_Extended.PlusSkillPerStat.Damage = (int)Misc.PerToNum((float)skill.MySkill.Effect_Target.DMG_Per, 10f * this.releasetime);
+				skill_Extended.PlusSkillPerStat.Damage = (int)Misc.PerToNum(skill.MySkill.Effect_Target.DMG_Per, 10f * this.releasetime);
 				skill.FreeUse = true;
 				skill.PlusHit = true;
 				skill.ExtendedAdd(skill_Extended);

@@ -45,7 +45,6 @@ namespace Kail
 		{
 			SelectSkill.Delete(false);
 			yield return null;
-			yield break;
 		}
 	}
 }

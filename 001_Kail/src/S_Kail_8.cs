@@ -44,7 +44,7 @@ namespace Kail
 				num += Convert.ToInt32(this.BChar.GetStat.atk * 0.45);
 			}
 			// Heal percentage equals reg×5+8; for example, reg 4 on a total of 100 heals 28.
-			this.BChar.Heal(this.BChar, num * ((float)this.BChar.GetStat.reg * 5f + 8f) * 0.01f, false, false, null);
+			this.BChar.Heal(this.BChar, num * (this.BChar.GetStat.reg * 5f + 8f) * 0.01f, false, false, null);
 		}
 	}
 }

@@ -267,11 +267,9 @@ namespace Kail
         /// </summary>
         public void BGMback()
         {
-            bool BBB = BattleSystem.instance.BossBattle;
-
             MasterAudio.PlaySound("Kail_CharacterMod-ModtheArk\\music.asset:Dice");
 
-            if (BBB == true)
+            if (BattleSystem.instance.BossBattle == true)
             {
                 ModtheAudio.FadeBusToVolume("BGM", 1, 1);
             }
