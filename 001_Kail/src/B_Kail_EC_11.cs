@@ -14,8 +14,8 @@ namespace Kail
             { 
                 // Subscribes to every counter dice use, once even when Init runs again;
                 // SelfdestroyPlus unsubscribes.
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPLus;
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += CounterEffectPLus; 
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPlus;
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += CounterEffectPlus; 
             }
         }
         public override void SelfdestroyPlus()
@@ -23,10 +23,10 @@ namespace Kail
             base.SelfdestroyPlus();
             if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
             {
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPLus;
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPlus;
             }
         }
-        public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)
+        public void CounterEffectPlus(BattleChar User, BattleChar target, bool Top)
         {
             // Next(0, 3) yields 0, 1 or 2, so each counter adds up to two B_Kail_R11 stacks.
             int dice = S_Kail_Extended.rnd.Next(0, 3);

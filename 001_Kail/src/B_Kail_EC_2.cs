@@ -12,8 +12,8 @@ namespace Kail
             if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
             {
                 // Removing first keeps one subscription when Init runs again.
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPLus;
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += CounterEffectPLus;
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPlus;
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += CounterEffectPlus;
             }
         }
         public override void SelfdestroyPlus()
@@ -21,10 +21,10 @@ namespace Kail
             base.SelfdestroyPlus();
             if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
             {
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPLus;
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= CounterEffectPlus;
             }
         }
-        public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)
+        public void CounterEffectPlus(BattleChar User, BattleChar target, bool Top)
         {
             // Next(2, 7) heals the user for 2 to 6 HP on each counter dice use.
             User.Heal(User, S_Kail_Extended.rnd.Next(2, 7));

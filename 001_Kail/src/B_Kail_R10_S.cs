@@ -52,10 +52,10 @@ namespace Kail
             if (sp.SkillData.IsDamage && !BM)
             {
                 // Removes one stack after a damaging hit, deferred through DelayInput.
-                BattleSystem.DelayInput(SkillUseAfter());
+                BattleSystem.DelayInput(RemoveStack());
             }
         }
-        public System.Collections.IEnumerator SkillUseAfter()
+        public System.Collections.IEnumerator RemoveStack()
         {
             SelfStackDestroy();
             yield return null;

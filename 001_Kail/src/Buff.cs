@@ -311,11 +311,11 @@ namespace Kail
         {
             if (!SkillD.PlusHit)
             {
-                List<Skill> dica = new List<Skill>();
-                dica.AddRange(BattleSystem.instance.AllyTeam.Skills);
-                if (dica.Count >= 1)
+                List<Skill> hand = new List<Skill>();
+                hand.AddRange(BattleSystem.instance.AllyTeam.Skills);
+                if (hand.Count >= 1)
                 {
-                    BattleSystem.DelayInput(Waste(dica[0]));
+                    BattleSystem.DelayInput(Waste(hand[0]));
                     BattleSystem.instance.AllyTeam.AP += 1;
                 }
             }
@@ -355,11 +355,11 @@ namespace Kail
             // removing first keeps one subscription when Init runs again.
             if(BattleSystem.instance.GetBattleValue<CounterDices>() != null)
             {
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= new CounterDices.CounterEffect(CounterEffectPLus);
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += new CounterDices.CounterEffect(CounterEffectPLus);
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= new CounterDices.CounterEffect(CounterEffectPlus);
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect += new CounterDices.CounterEffect(CounterEffectPlus);
             }
         }
-        public void CounterEffectPLus(BattleChar User, BattleChar target, bool Top)
+        public void CounterEffectPlus(BattleChar User, BattleChar target, bool Top)
         {
             target.BuffAdd("B_Kail_R11", BChar, false, 0, false, -1, false);
         }
@@ -368,7 +368,7 @@ namespace Kail
             base.SelfdestroyPlus();
             if (BattleSystem.instance.GetBattleValue<CounterDices>() != null)
             {
-                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= new CounterDices.CounterEffect(CounterEffectPLus);
+                BattleSystem.instance.GetBattleValue<CounterDices>().counterEffect -= new CounterDices.CounterEffect(CounterEffectPlus);
             }
         }
 
@@ -377,16 +377,16 @@ namespace Kail
         /// </summary>
         public override void FixedUpdate()
         {
-            int num1 = 0;
+            int dotStacks = 0;
             foreach (BattleChar i in BattleSystem.instance.EnemyTeam.AliveChars)
             {
-                List<Buff> DOTb = i.GetBuffs(BattleChar.GETBUFFTYPE.DOT, false, false);
-                foreach (Buff dotb in DOTb)
+                List<Buff> dots = i.GetBuffs(BattleChar.GETBUFFTYPE.DOT, false, false);
+                foreach (Buff dot in dots)
                 {
-                    num1 += dotb.StackNum;
+                    dotStacks += dot.StackNum;
                 }
             }
-            PlusStat.def = num1 * 2;
+            PlusStat.def = dotStacks * 2;
         }
     }
     class B_Kail_EC_23 : Buff
@@ -491,11 +491,11 @@ namespace Kail
             // added. The code assumes the dice battle value exists.
             if (BattleSystem.instance.GetBattleValue<CounterDices>().dices.Count != 0)
             {
-                S_Kail_Extended.Dice dica = BattleSystem.instance.GetBattleValue<CounterDices>().dices[BattleSystem.instance.GetBattleValue<CounterDices>().dices.Count-1];
-                dica.min *= 2;
-                dica.max *= 2;
+                S_Kail_Extended.Dice newest = BattleSystem.instance.GetBattleValue<CounterDices>().dices[BattleSystem.instance.GetBattleValue<CounterDices>().dices.Count-1];
+                newest.min *= 2;
+                newest.max *= 2;
                 BattleSystem.instance.GetBattleValue<CounterDices>().dices.RemoveAt(BattleSystem.instance.GetBattleValue<CounterDices>().dices.Count-1);
-                BattleSystem.instance.GetBattleValue<CounterDices>().dices.Add(dica);
+                BattleSystem.instance.GetBattleValue<CounterDices>().dices.Add(newest);
 
             }
             BattleSystem.instance.GetBattleValue<CounterDices>().dices.Add(new S_Kail_Extended.Dice() { min = 3, max = 6,kind = "CounterDice" }); 
@@ -628,7 +628,7 @@ namespace Kail
             // update.
             if (!BChar.Info.Ally)
             {
-                Destro();
+                DestroyAndRemoveStun();
             }
             else
             {
@@ -637,10 +637,10 @@ namespace Kail
                     flag = true;
                 }
                 else
-                    Destro();
+                    DestroyAndRemoveStun();
             }
         }
-        public void Destro()
+        public void DestroyAndRemoveStun()
         {
             SelfDestroy();
             BChar.BuffAdd(GameDataEditor.GDEItemKeys.Buff_B_RemoveStun, BChar, false, 0, false, -1, false);
@@ -665,7 +665,7 @@ namespace Kail
                 OutPutSkill.AP = 0;
                 foreach (Skill i in AllySkill)
                 {
-                    Del(i);
+                    AddSkill(i);
                 }
                 OutPutSkill.MySkill.Effect_Target.DMG_Per = Convert.ToInt32(OutPutSkill.MySkill.Effect_Target.DMG_Per * 0.5) + 10;
                 OutPutSkill.MySkill.Effect_Target.DMG_Base /= 2;
@@ -768,7 +768,7 @@ namespace Kail
         /// Adds one source skill's effects into OutPutSkill. Flags are combined with OR. NotCount
         /// gives +20 DMG_Per instead.
         /// </summary>
-        public void Del(Skill skillAdd)
+        public void AddSkill(Skill skillAdd)
         {
             if (skillAdd.MySkill.Effect_Target != null)
             {
@@ -803,9 +803,9 @@ namespace Kail
             }
             if (skillAdd.AllExtendeds.Count != 0)
             {
-                foreach (Skill_Extended dica in skillAdd.AllExtendeds)
+                foreach (Skill_Extended extended in skillAdd.AllExtendeds)
                 {
-                    OutPutSkill.ExtendedAdd_Battle(dica);
+                    OutPutSkill.ExtendedAdd_Battle(extended);
                 }
             }
 

@@ -91,7 +91,7 @@ namespace Kail
 					Skill item = Skill.TempSkill(mybutton.Myskill.MySkill.KeyID, battleChar, battleChar.MyTeam);
 					list.Add(item);
 				}
-				BattleSystem.DelayInput(BattleSystem.I_OtherSkillSelect(list, new SkillButton.SkillClickDel(this.Del), I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_P2", true, 0, true, false, null, null), false, false, true, false, true));
+				BattleSystem.DelayInput(BattleSystem.I_OtherSkillSelect(list, new SkillButton.SkillClickDel(this.AllyPicked), I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_P2", true, 0, true, false, null, null), false, false, true, false, true));
 			}
 			else
 			{
@@ -100,7 +100,7 @@ namespace Kail
 			}
 		}
 
-		public void Del(SkillButton mybutton)
+		public void AllyPicked(SkillButton mybutton)
 		{
 			mybutton.Myskill.Master.BuffAdd(mybutton.Myskill.MySkill.KeyID.Replace("S_", "B_"), this.BChar, false, 0, false, -1, false);
 		}

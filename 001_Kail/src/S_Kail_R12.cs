@@ -29,7 +29,7 @@ namespace Kail
             List<Skill> allskill = new List<Skill>();
 
             // A fresh output card and pick list are built on every use; stats from both picks
-            // accumulate onto them in Del.
+            // accumulate onto them in SkillPicked.
             OutPutSkill = Skill.TempSkill("S_Kail_R12_Final", BChar, BChar.MyTeam);
             OutPutSkill.MySkill.Description = "";
             AllySkill = new List<Skill>();
@@ -48,12 +48,12 @@ namespace Kail
             }
 
             Num = 0;
-            // Two selection windows are queued; Del counts the picks and builds the card after the
-            // second.
-            for (int kkk = 0; kkk < 2; kkk++)
+            // Two selection windows are queued; SkillPicked counts the picks and builds the card
+            // after the second.
+            for (int pick = 0; pick < 2; pick++)
             {
                 BattleSystem.DelayInput(
-                BattleSystem.I_OtherSkillSelect(RandomPlus(allskill), new SkillButton.SkillClickDel(Del),
+                BattleSystem.I_OtherSkillSelect(RandomPlus(allskill), new SkillButton.SkillClickDel(SkillPicked),
                 LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_R12"), false, true, true, false, false));
             }
         }
@@ -101,7 +101,7 @@ namespace Kail
             return outlist;
         }
 
-        public void Del(SkillButton skillButton)
+        public void SkillPicked(SkillButton skillButton)
         {
             // Extra clicks after two picks are ignored until the counter is reset.
             if (Num == 2)
@@ -223,7 +223,7 @@ namespace Kail
                 Targets[0].BuffAdd("B_Kail_R12", BChar);
             }
 
-            BattleSystem.DelayInput(Whisles());
+            BattleSystem.DelayInput(Whistles());
         }
 
 
@@ -231,15 +231,15 @@ namespace Kail
         /// Plays the dice sound, dips the music bus, then plays one of three whistles at random;
         /// the bus is restored when the whistle ends.
         /// </summary>
-        public System.Collections.IEnumerator Whisles()
+        public System.Collections.IEnumerator Whistles()
         {
             yield return new WaitForSecondsRealtime(0.1f);
-            List<string> whisles = new List<string>();
+            List<string> whistles = new List<string>();
             for (int i = 1; i <= 3; i++)
             {
-                whisles.Add("Kail_CharacterMod-ModtheArk\\music.asset:Grbura (" + i + ")");
+                whistles.Add("Kail_CharacterMod-ModtheArk\\music.asset:Grbura (" + i + ")");
             }
-            string play = whisles.Random();
+            string play = whistles.Random();
             print("play " + play);
 
             MasterAudio.PlaySound("Kail_CharacterMod-ModtheArk\\music.asset:Dice");
