@@ -5,8 +5,8 @@ namespace Kail
 {
     class B_Kail_EC_SP1 : Buff, IP_PlayerTurn
     {
-        int i = 0;
-        bool ta = true;
+        int removed = 0;
+        bool firstTurn = true;
         public override void Init()
         {
             base.Init();
@@ -15,8 +15,8 @@ namespace Kail
         }
         public void Turn()
         {
-            // ta limits the hand wipe to the first player turn after gaining the buff.
-            if (ta)
+            // firstTurn limits the hand wipe to the first player turn after gaining the buff.
+            if (firstTurn)
             {
                 try
                 {
@@ -27,7 +27,7 @@ namespace Kail
                         Skill skill = BattleSystem.instance.AllyTeam.Skills[0];
                         skill.isExcept = true;
                         skill.Delete(false);
-                        ++i;
+                        ++removed;
                     }
                 }
                 catch
@@ -36,10 +36,10 @@ namespace Kail
                 }
                 // For example, 5 removed cards give +50% damage and heal and 25 def, then one card
                 // is drawn.
-                PlusPerStat.Damage = 10 * i;
-                PlusPerStat.Heal = 10 * i;
-                PlusStat.def = 5 * i;
-                ta = false;
+                PlusPerStat.Damage = 10 * removed;
+                PlusPerStat.Heal = 10 * removed;
+                PlusStat.def = 5 * removed;
+                firstTurn = false;
                 BattleSystem.instance.AllyTeam.Draw();
             }
         }

@@ -6,7 +6,7 @@ namespace Kail
 {
     class B_Kail_R10_S : Buff, IP_Hit, IP_Draw
     {
-        bool BM = false;
+        bool holdsRelic = false;
         int level = 0;
         public override void Init()
         {
@@ -18,11 +18,11 @@ namespace Kail
                 {
                     if (ba != null)
                     {
-                        // Holding Relic_Kail_1 sets BM, which stops damaging hits from removing
+                        // Holding Relic_Kail_1 sets holdsRelic, which stops damaging hits from removing
                         // stacks.
                         if (ba.itemkey == "Relic_Kail_1")
                         {
-                            BM = true;
+                            holdsRelic = true;
                             break;
                         }
                     }
@@ -47,9 +47,9 @@ namespace Kail
                 }
             }
         }
-        public void Hit(SkillParticle sp, int i, bool b)
+        public void Hit(SkillParticle sp, int dmg, bool cri)
         {
-            if (sp.SkillData.IsDamage && !BM)
+            if (sp.SkillData.IsDamage && !holdsRelic)
             {
                 // Removes one stack after a damaging hit, deferred through DelayInput.
                 BattleSystem.DelayInput(RemoveStack());

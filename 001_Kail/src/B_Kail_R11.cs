@@ -11,13 +11,13 @@ namespace Kail
             // B_Kail_EC_18; for example, atk 20 gives 3. Any exception sets it to 0.
             try
             {
-                bool bu = false;
-                foreach (var ba in BattleSystem.instance.AllyTeam.AliveChars)
+                bool allyHasEC18 = false;
+                foreach (var ally in BattleSystem.instance.AllyTeam.AliveChars)
                 {
-                    if (ba.BuffFind("B_Kail_EC_18"))
-                        bu = true;
+                    if (ally.BuffFind("B_Kail_EC_18"))
+                        allyHasEC18 = true;
                 }
-                if (bu)
+                if (allyHasEC18)
                     PlusDamageTick = Convert.ToInt32(Usestate_F.GetStat.atk * 0.15f);
                 else
                     PlusDamageTick = 0;
@@ -34,13 +34,13 @@ namespace Kail
         {
             try
             {
-                bool bu = false;
-                foreach (var ba in BattleSystem.instance.AllyTeam.AliveChars)
+                bool allyHasEC18 = false;
+                foreach (var ally in BattleSystem.instance.AllyTeam.AliveChars)
                 {
-                    if (ba.BuffFind("B_Kail_EC_18"))
-                        bu = true;
+                    if (ally.BuffFind("B_Kail_EC_18"))
+                        allyHasEC18 = true;
                 }
-                if (bu)
+                if (allyHasEC18)
                     PlusDamageTick = Convert.ToInt32(Usestate_F.GetStat.atk * 0.15f);
                 else
                     PlusDamageTick = 0;

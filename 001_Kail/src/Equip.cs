@@ -37,7 +37,7 @@ namespace Kail
             }
             BChar.BuffAdd("B_Kail_CounterDices", BChar, false, 0, false, -1, false);
         }
-        public void Hit(SkillParticle sp, int i, bool b)
+        public void Hit(SkillParticle sp, int dmg, bool cri)
         {
             if (BattleSystem.instance.GetBattleValue<CounterDices>() != null && sp.SkillData.IsDamage)
             {

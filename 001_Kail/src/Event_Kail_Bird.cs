@@ -12,11 +12,11 @@ namespace Kail
     {
         public override void UseButton1()
         {
-            if (test()) 
+            if (HasAllEggs()) 
             {
-                // test() is checked twice. The inner failure branch is reached only if the
+                // HasAllEggs() is checked twice. The inner failure branch is reached only if the
                 // inventory changes between the two calls.
-                if (test())
+                if (HasAllEggs())
                 {
                         InventoryManager.Reward(ItemBase.GetItem("Relic_Kail_Bird"));
                         MyInven.InventoryItems[0] = null;
@@ -42,9 +42,9 @@ namespace Kail
         }
         public override void UseButton2()
         {
-            if (test())
+            if (HasAllEggs())
             {
-                if (test())
+                if (HasAllEggs())
                 {
                     InventoryManager.Reward(ItemBase.GetItem("Equip_Kail_Bird"));
                     MyInven.InventoryItems[0] = null;
@@ -70,9 +70,9 @@ namespace Kail
         }
         public override void UseButton3()
         {
-            if (test())
+            if (HasAllEggs())
             {
-                if (test())
+                if (HasAllEggs())
                 {
                     // The third option offers a choice of three random equipment items.
                     UIManager.InstantiateActive(UIManager.inst.SelectItemUI).GetComponent<SelectItemUI>().Init(
@@ -106,19 +106,19 @@ namespace Kail
         /// <summary>
         /// Slot order does not matter. Empty slots are skipped.
         /// </summary>
-        public bool test()
+        public bool HasAllEggs()
         {
-            List<string> a = new List<string>();
-            foreach (ItemBase i in MyInven.InventoryItems)
+            List<string> keys = new List<string>();
+            foreach (ItemBase item in MyInven.InventoryItems)
             {
-                if (i == null)
+                if (item == null)
                 {
                     continue;
                 }
-                print(i.itemkey);
-                a.Add(i.itemkey);
+                print(item.itemkey);
+                keys.Add(item.itemkey);
             }
-            if (a.Contains("Equip_Kail_B1") && a.Contains("Equip_Kail_B2") && a.Contains("Equip_Kail_B3"))
+            if (keys.Contains("Equip_Kail_B1") && keys.Contains("Equip_Kail_B2") && keys.Contains("Equip_Kail_B3"))
             {
                 return true;
             }

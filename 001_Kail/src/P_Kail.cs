@@ -20,7 +20,7 @@ namespace Kail
         public void SkillUseAfter(Skill SkillD)
         {
             // Extra hits never add a stack, and no stack is added once the count is exactly 13.
-            if (!SkillD.PlusHit && this.P_B != 13)
+            if (!SkillD.PlusHit && this.PassiveStacks != 13)
             {
                 this.BChar.BuffAdd("B_Kail_P", this.BChar, false, 0, false, -1, false);
             }
@@ -35,7 +35,7 @@ namespace Kail
         /// <summary>
         /// Current B_Kail_P stack count, or 0 when the buff is absent.
         /// </summary>
-        internal int P_B
+        internal int PassiveStacks
         {
             get
             {
@@ -66,14 +66,14 @@ namespace Kail
                 BattleSystem.instance.BattleValues.Add(new CounterDices());
             }
             // The test flag on CounterDices bypasses the stack and level gates.
-            if (!this.GetBattleValue<CounterDices>().EC1 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 4))
+            if (!this.GetBattleValue<CounterDices>().EC1 && (this.GetBattleValue<CounterDices>().test || this.PassiveStacks >= 4))
             {
                 Skill skill = Skill.TempSkill("S_Kail_P1", this.BChar, this.BChar.MyTeam);
                 skill.PlusHit = true;
                 this.BChar.ParticleOut(skill, this.BChar);
                 this.GetBattleValue<CounterDices>().EC1 = true;
             }
-            else if (!this.GetBattleValue<CounterDices>().EC2 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 8))
+            else if (!this.GetBattleValue<CounterDices>().EC2 && (this.GetBattleValue<CounterDices>().test || this.PassiveStacks >= 8))
             {
                 Skill skill2 = Skill.TempSkill("S_Kail_P2", this.BChar, this.BChar.MyTeam);
                 skill2.PlusHit = true;
@@ -83,7 +83,7 @@ namespace Kail
             else
             {
                 // Tier 3 also requires level 4 or higher.
-                if (!this.GetBattleValue<CounterDices>().EC3 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 13) && (this.GetBattleValue<CounterDices>().test || this.BChar.Info.LV >= 4))
+                if (!this.GetBattleValue<CounterDices>().EC3 && (this.GetBattleValue<CounterDices>().test || this.PassiveStacks >= 13) && (this.GetBattleValue<CounterDices>().test || this.BChar.Info.LV >= 4))
                 {
                     Skill skill3 = Skill.TempSkill("S_Kail_P3", this.BChar, this.BChar.MyTeam);
                     skill3.PlusHit = true;
@@ -123,7 +123,7 @@ namespace Kail
         /// Each damaging hit rolls one counter die; a second roll happens when two or more dice
         /// remain, and a third when B_Kail_EC_23 is held.
         /// </summary>
-        public void Hit(SkillParticle sp, int i, bool b)
+        public void Hit(SkillParticle sp, int dmg, bool cri)
         {
             if (BattleSystem.instance.GetBattleValue<CounterDices>() != null && sp.SkillData.IsDamage)
             {

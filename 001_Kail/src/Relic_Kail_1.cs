@@ -97,7 +97,7 @@ namespace Kail
             if (PlayData.TSavedata.bMist != null) level = PlayData.TSavedata.bMist.Level;
             // True only when a stage number was stored before and it equals the current one. Tiers
             // 2 and 3 below require this.
-            var rr = stagenum != 0 && stagenum == PlayData.TSavedata.StageNum;
+            var sameStage = stagenum != 0 && stagenum == PlayData.TSavedata.StageNum;
             stagenum = PlayData.TSavedata.StageNum;
             if (level >= 1 && !BM[0])
             {
@@ -108,15 +108,15 @@ namespace Kail
                 PlusPerStat.Damage = 15;
                 PlusPerStat.Heal = 15;
             }
-            // Here tiers 2 and 3 need an exact level match plus rr, where EnableItem uses level >=
+            // Here tiers 2 and 3 need an exact level match plus sameStage, where EnableItem uses level >=
             // n.
-            if (level == 2 && !BM[1] && rr)
+            if (level == 2 && !BM[1] && sameStage)
             {
                 BM[1] = true;
                 Debug.Log("BloodMist2");
                 InventoryManager.Reward(ItemBase.GetItem(GDEItemKeys.Item_Consume_SkillBookCharacter, 1));
             }
-            if (level == 3 && !BM[2] && rr)
+            if (level == 3 && !BM[2] && sameStage)
             {
                 BM[2] = true;
 

@@ -44,13 +44,13 @@ namespace Kail
 			foreach (S_Kail_Extended.Dice dice in this.dices)
 			{
 				// Bonus equals floor(stacks/3)+level−3; for example, 7 stacks at level 4 gives +3.
-				int bonus = (this.P_B - this.P_B % 3) / 3 + this.BChar.Info.LV - 3;
+				int bonus = (this.PassiveStacks - this.PassiveStacks % 3) / 3 + this.BChar.Info.LV - 3;
 				text = text + "\n" + I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_Dice_S", true, 0, true, false, null, null) + dice.min + "~" + dice.max + "(+" + bonus + ")";
 			}
 			return text;
 		}
 
-		internal int P_B
+		internal int PassiveStacks
 		{
 			get
 			{

@@ -49,7 +49,7 @@ namespace Kail
 
 		public IEnumerator ContinueFind(BattleChar Target)
 		{
-			if (!this.GetBattleValue<CounterDices>().EC1 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 4))
+			if (!this.GetBattleValue<CounterDices>().EC1 && (this.GetBattleValue<CounterDices>().test || this.PassiveStacks >= 4))
 			{
 				Skill skill = Skill.TempSkill("S_Kail_P1", this.BChar, this.BChar.MyTeam);
 				skill.PlusHit = true;
@@ -58,7 +58,7 @@ namespace Kail
 			}
 			else
 			{
-				if (!this.GetBattleValue<CounterDices>().EC2 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 8))
+				if (!this.GetBattleValue<CounterDices>().EC2 && (this.GetBattleValue<CounterDices>().test || this.PassiveStacks >= 8))
 				{
 					Skill skill2 = Skill.TempSkill("S_Kail_P2", this.BChar, this.BChar.MyTeam);
 					skill2.PlusHit = true;
@@ -67,7 +67,7 @@ namespace Kail
 				}
 				else
 				{
-					if (!this.GetBattleValue<CounterDices>().EC3 && (this.GetBattleValue<CounterDices>().test || this.P_B >= 13) && (this.GetBattleValue<CounterDices>().test || this.BChar.Info.LV >= 4))
+					if (!this.GetBattleValue<CounterDices>().EC3 && (this.GetBattleValue<CounterDices>().test || this.PassiveStacks >= 13) && (this.GetBattleValue<CounterDices>().test || this.BChar.Info.LV >= 4))
 					{
 						Skill skill3 = Skill.TempSkill("S_Kail_P3", this.BChar, this.BChar.MyTeam);
 						skill3.PlusHit = true;
