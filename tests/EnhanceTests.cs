@@ -65,7 +65,7 @@ public class EnhanceTests
         Assert.Contains(MasterAudio.Played, p => p.Contains("Grbura ("));
         Assert.Equal(1f, ModtheAudio.GetBusVolume("BattleBGM"));
         var buff = (B_Kail_R12)Hero.BuffReturn("B_Kail_R12");
-        Assert.Equal(new[] { a, b }, buff.AllySkill);
+        Assert.Equal(new[] { a, b }, buff.PickedSkills);
         B.AllyTeam.AP = 20;
         B.UseSkill(card, Foe);
         Use("S_Kail_1");
@@ -88,7 +88,7 @@ public class EnhanceTests
         var second = B.AllyTeam.Skills.Last();
         Assert.Equal(c.MySkill.Particle_Path, second.MySkill.Particle_Path);
         Use("S_Kail_1");
-        Assert.Equal(new[] { c, d }, buff.AllySkill);
+        Assert.Equal(new[] { c, d }, buff.PickedSkills);
         Assert.Equal(second.MySkill.Effect_Target.DMG_Per, B.AllyTeam.Skills_UsedDeck.Single(s => s.MySkill.KeyID == "S_Kail_R12_Final").MySkill.Effect_Target.DMG_Per);
     }
 

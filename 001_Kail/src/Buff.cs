@@ -649,11 +649,11 @@ namespace Kail
     class B_Kail_R12 : Buff, IP_UsedDeckToDeck, IP_Draw, IP_Discard, IP_SkillUse_User_After, IP_SkillUse_User
     {
         public Skill OutPutSkill;
-        public List<Skill> AllySkill = new List<Skill>();
+        public List<Skill> PickedSkills = new List<Skill>();
         public Skill skillNo;
         /// <summary>
-        /// Each read builds a new combined skill from AllySkill. Totals are halved, then DMG_Per
-        /// gets +10 and HIT gets +20. The final cost is the summed AP minus 1. AllySkill must hold
+        /// Each read builds a new combined skill from PickedSkills. Totals are halved, then DMG_Per
+        /// gets +10 and HIT gets +20. The final cost is the summed AP minus 1. PickedSkills must hold
         /// at least one skill, because its first entry supplies the particle.
         /// </summary>
         public Skill skill
@@ -663,7 +663,7 @@ namespace Kail
                 OutPutSkill = Skill.TempSkill("S_Kail_R12_Final", BChar, BChar.MyTeam);
                 OutPutSkill.MySkill.Description = "";
                 OutPutSkill.AP = 0;
-                foreach (Skill i in AllySkill)
+                foreach (Skill i in PickedSkills)
                 {
                     AddSkill(i);
                 }
@@ -673,7 +673,7 @@ namespace Kail
                 OutPutSkill.MySkill.Effect_Target.HEAL_Base /= 2;
                 OutPutSkill.MySkill.Effect_Target.CRI /= 2;
                 OutPutSkill.MySkill.Effect_Target.HIT = Convert.ToInt32(OutPutSkill.MySkill.Effect_Target.HIT *0.5) + 20;
-                OutPutSkill.MySkill.Particle_Path =AllySkill[0].MySkill.Particle_Path;
+                OutPutSkill.MySkill.Particle_Path =PickedSkills[0].MySkill.Particle_Path;
                 OutPutSkill.AP -= 1;
                 OutPutSkill.MySkill.Description += I2.Loc.LocalizationManager.GetTranslation("System/StatDesc/S_Kail_R12", true, 0, true, false);
                 
@@ -724,7 +724,7 @@ namespace Kail
         }
         /// <summary>
         /// Replaces the newest combined skill in the discard pile with a fresh build so its stats
-        /// match the current AllySkill.
+        /// match the current PickedSkills.
         /// </summary>
         public void UsedDeckChange()
         {
@@ -747,7 +747,7 @@ namespace Kail
 
             if (!NotDraw && Drawskill.MySkill.KeyID == "S_Kail_R12_Final" && Drawskill.Master == BChar)
             {
-                foreach (Skill i in AllySkill)
+                foreach (Skill i in PickedSkills)
                 {
                     if (i.AllExtendeds.Count != 0)
                     {

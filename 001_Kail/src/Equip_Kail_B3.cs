@@ -15,9 +15,9 @@ namespace Kail
         public void BattleStart(BattleSystem battleSystem)
         {
             // Taunts every living enemy once per battle, at battle start.
-            foreach (var beat in BattleSystem.instance.EnemyTeam.AliveChars)
+            foreach (var enemy in BattleSystem.instance.EnemyTeam.AliveChars)
             {
-                beat.BuffAdd("B_Taunt", BChar);
+                enemy.BuffAdd("B_Taunt", BChar);
             }
         }
     }

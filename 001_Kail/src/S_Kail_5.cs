@@ -44,7 +44,7 @@ namespace Kail
 
 			// Reset here while the queued hits have not yet run, so each use starts its count from
 			// 1.
-			this.releasetime = 1;
+			this.hitNumber = 1;
 		}
 
 		public IEnumerator Damage(BattleChar Target)
@@ -56,7 +56,7 @@ namespace Kail
 				Skill_Extended skill_Extended = new Skill_Extended();
 				// Each later hit scales further: the first uses a factor of 10, the second 20, and
 				// so on.
-				skill_Extended.PlusSkillPerStat.Damage = (int)Misc.PerToNum(skill.MySkill.Effect_Target.DMG_Per, 10f * this.releasetime);
+				skill_Extended.PlusSkillPerStat.Damage = (int)Misc.PerToNum(skill.MySkill.Effect_Target.DMG_Per, 10f * this.hitNumber);
 				skill.FreeUse = true;
 				skill.PlusHit = true;
 				skill.ExtendedAdd(skill_Extended);
@@ -69,7 +69,7 @@ namespace Kail
 				{
 					this.BChar.ParticleOut(this.MySkill, skill, Target);
 				}
-				this.releasetime++;
+				this.hitNumber++;
 			}
 		}
 
@@ -78,6 +78,6 @@ namespace Kail
 			base.BattleStartDeck(Skills_Deck);
 		}
 
-		private int releasetime = 1;
+		private int hitNumber = 1;
 	}
 }

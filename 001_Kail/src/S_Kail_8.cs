@@ -29,22 +29,22 @@ namespace Kail
 		public override void SkillUseSingle(Skill SkillD, List<BattleChar> Targets)
 		{
 			base.SkillUseSingle(SkillD, Targets);
-			float num = 0f;
+			float total = 0f;
 			foreach (BattleChar battleChar in BattleSystem.instance.EnemyTeam.AliveChars)
 			{
 				battleChar.Damage(this.BChar, Convert.ToInt32(this.BChar.GetStat.atk * 0.9), false, true, false, 0, false, false, false);
 				battleChar.BuffAdd("B_Kail_8", this.BChar, false, 200, false, -1, false);
 				// The nominal amount is summed, not the damage actually taken.
-				num += Convert.ToInt32(this.BChar.GetStat.atk * 0.9);
+				total += Convert.ToInt32(this.BChar.GetStat.atk * 0.9);
 			}
 			foreach (BattleChar battleChar2 in BattleSystem.instance.AllyTeam.AliveChars)
 			{
 				battleChar2.Damage(this.BChar, Convert.ToInt32(this.BChar.GetStat.atk * 0.45), false, true, false, 0, false, false, false);
 				battleChar2.BuffAdd("B_Kail_8", this.BChar, false, 200, false, -1, false);
-				num += Convert.ToInt32(this.BChar.GetStat.atk * 0.45);
+				total += Convert.ToInt32(this.BChar.GetStat.atk * 0.45);
 			}
 			// Heal percentage equals reg×5+8; for example, reg 4 on a total of 100 heals 28.
-			this.BChar.Heal(this.BChar, num * (this.BChar.GetStat.reg * 5f + 8f) * 0.01f, false, false, null);
+			this.BChar.Heal(this.BChar, total * (this.BChar.GetStat.reg * 5f + 8f) * 0.01f, false, false, null);
 		}
 	}
 }

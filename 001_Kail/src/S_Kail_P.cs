@@ -27,21 +27,21 @@ namespace Kail
 				// If any living ally has B_Kail_EC_19, the whole list is offered.
 				this.num = 999;
 			}
-			List<string> list = new List<string>();
+			List<string> keys = new List<string>();
 			// Capped at the list size so the draw never asks for more than exist; this also lowers
 			// num for later uses of this object.
 			if (this.num > this.list.Count)
 			{
 				this.num = this.list.Count;
 			}
-			list.AddRange(GameDataEditor.ListExtensions.Random<string>(this.list, this.num));
-			List<Skill> list2 = new List<Skill>();
-			foreach (string key in list)
+			keys.AddRange(GameDataEditor.ListExtensions.Random<string>(this.list, this.num));
+			List<Skill> choices = new List<Skill>();
+			foreach (string key in keys)
 			{
 				Skill item = Skill.TempSkill(key, this.BChar, this.BChar.MyTeam);
-				list2.Add(item);
+				choices.Add(item);
 			}
-			BattleSystem.DelayInput(BattleSystem.I_OtherSkillSelect(list2, new SkillButton.SkillClickDel(this.Skillbutton), I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_P1", true, 0, true, false, null, null), false, false, true, false, false));
+			BattleSystem.DelayInput(BattleSystem.I_OtherSkillSelect(choices, new SkillButton.SkillClickDel(this.Skillbutton), I2.Loc.LocalizationManager.GetTranslation("System/SkillSelect/S_Kail_P1", true, 0, true, false, null, null), false, false, true, false, false));
 			// Queued after the selection so that each pick can chain into the next tier once its
 			// threshold is reached.
 			BattleSystem.DelayInputAfter(this.ContinueFind(this.BChar));

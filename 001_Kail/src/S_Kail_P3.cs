@@ -44,13 +44,13 @@ namespace Kail
 			// Roughly 23% chance, with the same overrides as the first roll.
 			if ((this.random(0, 100) <= 22 | hasEquip3) || (allyHasEC18 && this.random(0, 100) <= 77))
 			{
-				string ECTier4 = this.ECTier4[this.random(0, this.ECTier4.Count)];
+				string special = this.ECTier4[this.random(0, this.ECTier4.Count)];
 				// Re-rolls until it finds a special not already in the list.
-				while (list.Contains(ECTier4))
+				while (list.Contains(special))
 				{
-					ECTier4 = this.ECTier4[this.random(0, this.ECTier4.Count)];
+					special = this.ECTier4[this.random(0, this.ECTier4.Count)];
 				}
-				this.list.Add(ECTier4);
+				this.list.Add(special);
 				this.num++;
 			}
 			base.SkillUseAfter(skillD);

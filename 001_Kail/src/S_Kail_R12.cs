@@ -20,9 +20,9 @@ namespace Kail
         /// carry into the second.
         /// </summary>
         List<Skill> allyskill = new List<Skill>();
-        public List<Skill> AllySkill = new List<Skill>();
+        public List<Skill> PickedSkills = new List<Skill>();
         public Skill OutPutSkill;
-        int Num;
+        int PickCount;
 
         public override void SkillUseSingle(Skill SkillD, List<BattleChar> Targets)
         {
@@ -32,7 +32,7 @@ namespace Kail
             // accumulate onto them in SkillPicked.
             OutPutSkill = Skill.TempSkill("S_Kail_R12_Final", BChar, BChar.MyTeam);
             OutPutSkill.MySkill.Description = "";
-            AllySkill = new List<Skill>();
+            PickedSkills = new List<Skill>();
 
             foreach (var item in PlayData.ALLSKILLLIST)
             {
@@ -47,7 +47,7 @@ namespace Kail
                 }
             }
 
-            Num = 0;
+            PickCount = 0;
             // Two selection windows are queued; SkillPicked counts the picks and builds the card
             // after the second.
             for (int pick = 0; pick < 2; pick++)
@@ -104,13 +104,13 @@ namespace Kail
         public void SkillPicked(SkillButton skillButton)
         {
             // Extra clicks after two picks are ignored until the counter is reset.
-            if (Num == 2)
+            if (PickCount == 2)
             {
                 return;
             }
 
-            Num++;
-            AllySkill.Add(skillButton.Myskill);
+            PickCount++;
+            PickedSkills.Add(skillButton.Myskill);
             if (skillButton.Myskill.MySkill.Effect_Target != null)
             {
                 try
@@ -185,7 +185,7 @@ namespace Kail
             // Second pick finishes the card. Example: summed DMG_Per 150 becomes 75 + 10 = 85;
             // summed HIT 100 becomes 50 + 20 = 70. Integer halving drops odd remainders, so
             // DMG_Base 7 becomes 3.
-            if (Num >= 2)
+            if (PickCount >= 2)
             {
                 
                 OutPutSkill.MySkill.Effect_Target.DMG_Per = Convert.ToInt32(OutPutSkill.MySkill.Effect_Target.DMG_Per * 0.5) + 10;
@@ -196,7 +196,7 @@ namespace Kail
                 OutPutSkill.MySkill.Effect_Target.HIT = Convert.ToInt32(OutPutSkill.MySkill.Effect_Target.HIT * 0.5) + 20;
 
                 // Uses the first pick's particle, as B_Kail_R12 does.
-                OutPutSkill.MySkill.Particle_Path = AllySkill[0].MySkill.Particle_Path;
+                OutPutSkill.MySkill.Particle_Path = PickedSkills[0].MySkill.Particle_Path;
                 OutPutSkill.AP -= 1;
                 OutPutSkill.MySkill.Description +=
                     LocalizationManager.GetTranslation("System/StatDesc/S_Kail_R12");
@@ -205,10 +205,10 @@ namespace Kail
                 if (BChar.BuffFind("B_Kail_R12") == true)
                 {
                     (BChar.BuffReturn("B_Kail_R12") as B_Kail_R12).skillNo = OutPutSkill;
-                    (BChar.BuffReturn("B_Kail_R12") as B_Kail_R12).AllySkill = AllySkill;
+                    (BChar.BuffReturn("B_Kail_R12") as B_Kail_R12).PickedSkills = PickedSkills;
                 }
                 // Reset lets a later use of this skill collect two new picks.
-                Num = 0;
+                PickCount = 0;
                 return;
             }
         }
