@@ -18,8 +18,8 @@ namespace Kail
                 {
                     if (ba != null)
                     {
-                        // Holding Relic_Kail_1 sets holdsRelic, which stops damaging hits from removing
-                        // stacks.
+                        // Holding Relic_Kail_1 sets holdsRelic, which stops damaging hits from
+                        // removing stacks.
                         if (ba.itemkey == "Relic_Kail_1")
                         {
                             holdsRelic = true;

@@ -108,8 +108,8 @@ namespace Kail
                 PlusPerStat.Damage = 15;
                 PlusPerStat.Heal = 15;
             }
-            // Here tiers 2 and 3 need an exact level match plus sameStage, where EnableItem uses level >=
-            // n.
+            // Here tiers 2 and 3 need an exact level match plus sameStage, where EnableItem uses
+            // level >= n.
             if (level == 2 && !BM[1] && sameStage)
             {
                 BM[1] = true;
